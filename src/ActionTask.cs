@@ -3,7 +3,7 @@
  * and the effect, wikType and action codes.
  */
 using UnityEngine;
-using GameLogic;
+using static GameLogic;
 
 public class ActionTask
 {

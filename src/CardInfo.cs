@@ -3,7 +3,7 @@
  * scene object and maskID, with no checks in any setter.
  */
 using UnityEngine;
-using GameLogic;
+using static GameLogic;
 
 public class CardInfo
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameCMD;
+using static GameCMD;
 using System;
 using UnityEngine;
 using System.Collections;
@@ -46,6 +46,36 @@ public class GameLogic : MonoBehaviour
         fourCardHu = 4
     }
 
+    // CardInfo.CardState: 1 手牌区 4 桌面; 0 while a drawn tile leaves the wall.
+    public static class EU_CARD_STATE
+    {
+        public const byte CARD_DISPATCH = 0;
+        public const byte CS_13_CARD = 1;
+        public const byte CS_DESK = 4;
+    }
+
+    // The mask bits of CMD_SPARROW.EU_WIK_TYPE as the bytes the messages carry.
+    public static class MaJhongWik
+    {
+        public const byte WIK_NULL = (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_NULL;
+        public const byte WIK_PENG = (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_PENG;
+        public const byte WIK_GANG = (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_GANG;
+    }
+
+    public static class EU_ACTION_MASK
+    {
+        public const byte ACTION_NULL = MaJhongWik.WIK_NULL;
+        public const byte ACTION_CHI_HU = (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_CHI_HU;
+    }
+
+    public enum EU_ViewID
+    {
+        View0 = 0,
+        View1 = 1,
+        View2 = 2,
+        View3 = 3
+    }
+
     public enum EU_EFFECT_ID
     {
         FX_EFFECT_NULL = 0,
@@ -66,7 +96,8 @@ public class GameLogic : MonoBehaviour
         ACTION_CHI = 14,
         ACTION_PENG = 15,
         ACTION_GANG = 16,
-        ACTION_HU = 17
+        ACTION_HU = 17,
+        FX_OUT_CARD_SMALL = 19
     }
 
     public Material alphaMat;

@@ -729,7 +729,7 @@ public class HandController : MonoBehaviour
         currentOutCard.GetComponent<MouseListener>().cardInfo.OutGroupID =outCardCount;
         cardGo.SetActive(false);
 
-        AudioClip clip = ResLoadController.GetCardAudioClip(cardID, playerInfo.IsMan);		//播放出牌声音
+        AudioClip clip = ResLoadController.GetCardAudioClip(cardID, playerInfo.IsMan, 0);		//播放出牌声音
         if (clip)
         {
             AudioPlayCtr.instance.PlayAudioByClip(clip, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Wall);

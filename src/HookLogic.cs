@@ -63,7 +63,7 @@ public class HookLogic : MonoBehaviour {
         //获取线程ID  用于安装钩子  
         threadID = AppDomain.GetCurrentThreadId();        
         //安装钩子  
-        int hHook = SetWindowsHookEx(WH_MOUSE, mouseHookInstance, IntPtr.Zero, threadID);       
+        hHook = SetWindowsHookEx(WH_MOUSE, mouseHookInstance = MouseHookProc, IntPtr.Zero, threadID);       
     }
 
     public static int MouseHookProc(int nCode, IntPtr wParam, IntPtr IParam)

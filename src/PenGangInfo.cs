@@ -3,7 +3,7 @@
  * InitValue fills all five fields in one call.
  */
 using UnityEngine;
-using GameLogic;
+using static GameLogic;
 
 public class PenGangInfo : MonoBehaviour 
 {

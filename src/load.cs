@@ -51,6 +51,7 @@ public class Load : MonoBehaviour
 
         Debug.LogError(2);
         CheckOldFload();
+        StartCoroutine(waitLoadScene());
     }
 
     void CheckOldFload()

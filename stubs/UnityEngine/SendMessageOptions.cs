@@ -1,0 +1,9 @@
+// Stands in for UnityEngine.SendMessageOptions (Unity engine): whether a message without a receiver is an error.
+namespace UnityEngine
+{
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+}

@@ -1,0 +1,13 @@
+// Stands in for UnityEngine.WaitForSeconds (Unity engine): a coroutine resumes once that much game time has passed.
+namespace UnityEngine
+{
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+}
