@@ -45,10 +45,13 @@ public static class Program
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        new GameObject("HandBase");
         GameObject info = new GameObject("InitGameInfo");
         info.AddComponent<AudioPlayCtr>().mainCamera = camera;
         info.AddComponent<ResLoadController>();
-        info.AddComponent<GameLogic>();
+        GameLogic logic = info.AddComponent<GameLogic>();
+        logic.HandsNv = new GameObject[4];
+        logic.HandsNan = new GameObject[4];
         info.AddComponent<MaJhongControllers>();
         info.AddComponent<OpenInterface>();
         info.AddComponent<SeZiCtr>();

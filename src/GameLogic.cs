@@ -244,11 +244,10 @@ public class GameLogic : MonoBehaviour
                 }
                 else
                 {
-                    // This inner loop always matches tempData itself, so an enter entry always
-                    // returns here without being applied.
+                    // An enter waits while another queued change for its seat is pending.
                     foreach (CMD_SPARROW.UpdateUserState tempData2 in updatePlayerKV.Values)
                     {
-                        if (tempData2.viewID == tempData.viewID)
+                        if (tempData2 != tempData && tempData2.viewID == tempData.viewID)
                         {
                             return;
                         }

@@ -53,6 +53,7 @@ public class ResLoadController : MonoBehaviour {
         LoadGameAssets();
         _instance = this.gameObject.GetComponent<ResLoadController>();
         ucfg = Application.dataPath + "/ucg.ast";
+        CheckSetFile();
         Application.targetFrameRate = 35;
     }
 
