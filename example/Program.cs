@@ -40,7 +40,7 @@ public static class Program
     }
 
     // The main scene's root object, as the scene holds it.
-    static void BuildMainScene()
+    public static void BuildMainScene()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";

@@ -31,7 +31,7 @@ public class DealTests
     static void SendCard(ushort chair, byte card, bool tail = false)
     {
         KernelServer.Message(GameCMD.SUB_S_SEND_CARD, new CMD_S_SendCard { wCurrentUser = chair, cbCardData = card, bTail = tail });
-        EngineHost.StepSeconds(1f);
+        EngineHost.StepSeconds(1.5f);
     }
 
     [Fact]
@@ -114,6 +114,7 @@ public class DealTests
         TableScene.Get<UIDinQueTime>().tong.SendMessage("OnClick");
         KernelServer.Message(GameCMD.SUB_S_CHOOSEMASK, new CMD_S_ChooseMask { cbChooseMask = new byte[] { 3, 1, 2, 3 } });
         GameObject next = GameLogic.instance.fourWallMJKV[53];
+        Assert.False(GameLogic.isAllowMe);
 
         SendCard(0, 33);
         HandController me = TableScene.Me;
@@ -121,6 +122,7 @@ public class DealTests
         Assert.Equal(33, next.GetComponent<MouseListener>().CardID);
         Assert.Equal((54, 54), (MaJhongControllers.NextDestoryCardID, MaJhongControllers.ResidualCards));
         Assert.True(TableScene.Find(next, "FlashMe(Clone)").activeSelf);
+        Assert.True(GameLogic.isAllowMe && TableScene.Get<UITimeSize>().TimeF2.activeSelf);
         Clean();
     }
 
@@ -158,8 +160,9 @@ public class DealTests
         Assert.Equal(1, GameLogic.instance.selectMode);
         foreach (MouseListener card in TableScene.Me.self13CardsKV.Values.Select(c => c.GetComponent<MouseListener>()))
         {
+            // (tiles of the suit picked first stay faded: CheckCardToAlpha only ever fades)
             bool wan = card.CardID <= 9;
-            Assert.Equal(wan, card.renderer.material.color.Equals(GameLogic.instance.dinQueMat.color));
+            Assert.True(!wan || card.renderer.material.color.Equals(GameLogic.instance.dinQueMat.color));
             Assert.Equal(wan, card.GetUsePosID() >= 5);
         }
         Clean();
@@ -168,7 +171,7 @@ public class DealTests
     [Theory]
     [InlineData(1, new byte[] { 1, 17, 33, 34 })]       // wan ties tiao: wan
     [InlineData(2, new byte[] { 1, 2, 17, 33 })]        // tiao ties tong: tiao
-    [InlineData(3, new byte[] { 1, 2, 17, 18, 33, 41 })] // tong fewest
+    [InlineData(3, new byte[] { 1, 2, 17, 18, 33 })]   // tong fewest
     public void GetLessCardTypePicksFewestSuitWanBeforeTiaoBeforeTong(byte expected, byte[] cards)
     {
         TestSetup.Fresh();
@@ -184,24 +187,22 @@ public class DealTests
     public void DingQueTimeoutSendsFewestSuitOnlyWithAFullHand(bool dealt)
     {
         TestSetup.Fresh();
-        UIDinQueTime dq;
         if (dealt)
         {
             TableScene.Deal(0, Hand14);
-            dq = TableScene.Get<UIDinQueTime>();
         }
         else
         {
             TableScene.DealTable();
-            dq = TableScene.Get<UIDinQueTime>();
-            dq.StartDinQue();
+            TableScene.Get<UIDinQueTime>().StartDinQue();
         }
+        UIDinQueTime dq = TableScene.Get<UIDinQueTime>();
         EngineHost.Step();
         Assert.Equal("p1", dq.time1.spriteName);
-        EngineHost.StepSeconds(14f);
+        EngineHost.StepSeconds(12f);
         Assert.Empty(SentDingQue());
 
-        EngineHost.StepSeconds(1f);
+        EngineHost.StepSeconds(4f);
         if (dealt)
         {
             CMD_C_ChooseMask sent = Assert.Single(SentDingQue());

@@ -16,22 +16,10 @@ public class LoadingTests
             Directory.CreateDirectory(Path.GetDirectoryName(to));
             File.Copy(f, to);
         }
-        GameObject camera = new GameObject("Main Camera");
-        new GameObject("HandBase");
-        GameObject info = new GameObject("InitGameInfo");
-        info.SetActive(false);
-        info.AddComponent<AudioPlayCtr>().mainCamera = camera;
-        info.AddComponent<ResLoadController>();
-        GameLogic logic = info.AddComponent<GameLogic>();
-        logic.HandsNv = new GameObject[4];
-        logic.HandsNan = new GameObject[4];
-        info.AddComponent<MaJhongControllers>();
-        info.AddComponent<OpenInterface>();
-        info.AddComponent<SeZiCtr>();
-        info.AddComponent<CardsCounter>();
-        info.SetActive(true);
+        EngineHost.RegisterScene("Main4", Program.BuildMainScene);
+        EngineHost.LoadScene("Main4");
         EngineHost.Step(3);
-        return info;
+        return GameObject.Find("InitGameInfo");
     }
 
     static void Write(string path, string text)

@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class TableScene
 {
     /// <summary>Seated(), plus the wall sizes (14/13 stacks a side = 108 tiles), the hand materials,
-    /// tile textures and the "CardWall" tag of the wall tiles.</summary>
+    /// the flash's renderer, tile textures and the fallback and kong voices.</summary>
     public static void DealTable()
     {
         Seated();

@@ -1,5 +1,6 @@
 // Test fixture (not in the game), the play's part of the table: a hand in play as the kernel's
 // playing scene rebuilds it, the highlight materials, the claim voices and the kong menu's card.
+using System.Reflection;
 using CMD_SPARROW;
 using TCProtocol;
 using UnityEngine;
@@ -12,15 +13,22 @@ public static partial class TableScene
     {
         DealTable();
         GameLogic lg = GameLogic.instance;
-        lg.blueMat = new Material { color = Color.blue };
+        lg.blueMat = new Material { color = new Color(0f, 0f, 1f, 1f) };
         lg.yellowMat = new Material { color = Color.yellow };
         lg.redMat = new Material { color = Color.red };
+        lg.tipsShowTime = 2f;
         foreach (string k in new[] { "1_1", "peng1", "gang", "hu", "ziMo" })
         {
             ResLoadController.manKV[k] = new AudioClip { name = "man " + k };
             ResLoadController.womanKV[k] = new AudioClip { name = "woman " + k };
         }
         Node(Get<UIGangPengHu>().GangMenu, "CardSpr:S");
+        // The hand models' left-hand copies (made from @NvClone/@NanClone) play clips too.
+        FieldInfo left = typeof(HandController).GetField("LeftHand", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (HandController h in GameLogic.mapHandCTR.Values)
+        {
+            ((GameObject)left.GetValue(h)).AddComponent<Animation>();
+        }
         byte[] c = new byte[14];
         cards.CopyTo(c, 0);
         byte[] none = { 9, 9, 9, 9 };
