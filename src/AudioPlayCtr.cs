@@ -62,24 +62,14 @@ public class AudioPlayCtr : MonoBehaviour
         musicAudio = audioViews[(int)EU_AUDIO_VIEW.View_Bgm];
         musicAudio.loop = true;
 
-        // Keys are written by SetPanelCtr; a missing key keeps the full volume.
-        if (PlayerPrefs.HasKey("music"))
-        {
-            ChangeBgmVolume(PlayerPrefs.GetFloat("music"));
-        }
-        if (PlayerPrefs.HasKey("effect"))
-        {
-            ChangeEffectVolume(PlayerPrefs.GetFloat("effect"));
-        }
-        if (PlayerPrefs.HasKey("voice"))
-        {
-            ChangePeopleVolume(PlayerPrefs.GetFloat("voice"));
-        }
+        // SetPanelCtr keeps saved settings of version "1_2" and otherwise wipes them and writes
+        // its defaults (music 0.5, effect and voice 0.8, sound on): start from what it will show.
+        bool isSaved = PlayerPrefs.GetString("version") == "1_2";
+        ChangeBgmVolume(isSaved ? PlayerPrefs.GetFloat("music", 0.5f) : 0.5f);
+        ChangeEffectVolume(isSaved ? PlayerPrefs.GetFloat("effect", 0.8f) : 0.8f);
+        ChangePeopleVolume(isSaved ? PlayerPrefs.GetFloat("voice", 0.8f) : 0.8f);
         // isSound 0 is the muted state, as SetPanelCtr stores it.
-        if (PlayerPrefs.HasKey("isSound") && PlayerPrefs.GetInt("isSound") == 0)
-        {
-            SetAllAudio(true);
-        }
+        SetAllAudio(isSaved && PlayerPrefs.GetInt("isSound", 1) == 0);
     }
 
     /// <summary>

@@ -429,9 +429,11 @@ public class ResLoadController : MonoBehaviour {
 
     public void LoadGameAssets()
     {
-        // Each recognised package gets its own coroutine, so the packages finish in no fixed
-        // order. Unknown ".db" names are ignored.
+        // Each recognised package gets its own coroutine, started in the order of the names (as
+        // Windows lists them), so Game1UI's refs are set before Game9Props starts the kernel.
+        // Unknown ".db" names are ignored.
         string[] files = Directory.GetFiles(dataPath);
+        System.Array.Sort(files, System.StringComparer.OrdinalIgnoreCase);
         foreach (string file in files)
         {
             string endname = file.Substring(file.LastIndexOf(".") + 1);

@@ -46,9 +46,9 @@ public class UIGameReady : MonoBehaviour
         if (isCount)
         {
             isCount = !isCount;
-            // The first frame after WaitStart turns the relative seconds into an absolute
-            // deadline; endTime keeps that offset until reset.
-            endTime += Mathf.CeilToInt(Time.fixedTime);
+            // The first frame after WaitStart turns the default seconds into an absolute
+            // deadline, so every prompt counts from its own start.
+            endTime = defaultTime + Mathf.CeilToInt(Time.fixedTime);
             isBegin = true;
         }
         if (isBegin)

@@ -152,13 +152,15 @@ public class CounterAudioTests
         TestSetup.Fresh();
         if (saved)
         {
-            PlayerPrefs.SetFloat("music", 0.5f);
-            PlayerPrefs.SetFloat("effect", 0.8f);
+            PlayerPrefs.SetString("version", "1_2");
+            PlayerPrefs.SetFloat("music", 0.2f);
+            PlayerPrefs.SetFloat("effect", 0.4f);
             PlayerPrefs.SetFloat("voice", 0.3f);
             PlayerPrefs.SetInt("isSound", isSound);
         }
         Audio();
-        float[] volumes = saved ? new[] { 0.5f, 0.8f, 0.3f, 0.8f } : new[] { 1f, 1f, 1f, 1f };
+        // A first run starts from SetPanelCtr's defaults, as its sliders will show.
+        float[] volumes = saved ? new[] { 0.2f, 0.4f, 0.3f, 0.4f } : new[] { 0.5f, 0.8f, 0.8f, 0.8f };
         Assert.Equal(volumes, audio.audioViews.Select(a => a.volume));
         Assert.All(audio.audioViews, a => Assert.Equal(muted, a.mute));
         Assert.True(audio.musicAudio.loop);

@@ -84,6 +84,15 @@ public class EndTests
 
         Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("CardWall"), g => g.name == "CloneCard");
         NoErrors();
+
+        // The next free scene prompts again, 15 s from its own start.
+        Assert.True(KernelServer.Scene(EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = new int[4] }));
+        EngineHost.Step();
+        Assert.Equal("time/5", UIObj("UIGameReady/TimeF2").GetComponent<UISprite>().spriteName);
+        EngineHost.StepSeconds(14);
+        Assert.False(EngineHost.QuitRequested);
+        EngineHost.StepSeconds(2);
+        Assert.True(EngineHost.QuitRequested);
     }
 
     [Fact]

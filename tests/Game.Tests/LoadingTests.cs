@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -139,6 +140,11 @@ public class LoadingTests
         info.GetComponent<CardsCounter>().ShowCardCount();
         Assert.True(counter.activeSelf);
         Assert.Equal("K7", KernelServer.Key);   // the props package started the kernel
+        // Packages are taken by name whatever the folder's listing: the table first, the UI's refs
+        // before the props start the kernel.
+        string[] loaded = EngineHost.Log.FindAll(l => l.StartsWith("LoadFile:")).ToArray();
+        Assert.Equal("LoadFile:Game0Start.db", loaded[0]);
+        Assert.Equal(loaded.OrderBy(l => l, StringComparer.Ordinal), loaded);
     }
 
     [Fact]

@@ -85,8 +85,8 @@ public class SettingsTests
             }
             f.SetValue(p, go);
         }
+        new GameObject("InitGameInfo").AddComponent<AudioPlayCtr>();   // the main scene's, before the UI package
         root.SetActive(true);
-        new GameObject("InitGameInfo").AddComponent<AudioPlayCtr>();
         return p;
     }
 
@@ -130,11 +130,14 @@ public class SettingsTests
         PlayerPrefs.SetString("version", "1_1");
         PlayerPrefs.SetString("KeyValue", "k");
         PlayerPrefs.SetFloat("music", 0.1f);
+        PlayerPrefs.SetInt("isSound", 0);
         SetPanelCtr p = Panel("desk9", "back1");
         Assert.False(PlayerPrefs.HasKey("KeyValue"));
         Assert.Equal("1_2", PlayerPrefs.GetString("version"));
         Assert.Equal(new[] { 9, 1, 1, 1, 1, 4, 0 }, new[] { "deskUI", "cardUI", "isShadow", "cardVertical", "isSound", "Quality", "flyCard" }.Select(k => PlayerPrefs.GetInt(k, -1)));
         Assert.Equal(new[] { 0.5f, 0.8f, 0.8f }, new[] { "music", "voice", "effect" }.Select(k => PlayerPrefs.GetFloat(k, -1)));
+        Assert.Equal(new[] { 0.5f, 0.8f, 0.8f, 0.8f }, AudioPlayCtr.instance.audioViews.Select(a => a.volume));
+        Assert.All(AudioPlayCtr.instance.audioViews, a => Assert.False(a.mute));   // the old isSound 0 is wiped
         Assert.Equal(4, QualitySettings.GetQualityLevel());
         Assert.False(p.cardType.activeSelf);
 

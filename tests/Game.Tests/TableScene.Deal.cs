@@ -1,15 +1,20 @@
 // Test fixture (not in the game), the deal's part of the table: what the hand prefabs and the
 // InitGameInfo object carry as serialized values for the wall, the deal and the ding que.
 using CMD_SPARROW;
+using TCProtocol;
 using UnityEngine;
 
 public static partial class TableScene
 {
-    /// <summary>Seated(), plus the wall sizes (14/13 stacks a side = 108 tiles), the hand materials,
-    /// the flash's renderer, tile textures and the fallback and kong voices.</summary>
+    /// <summary>Seated(), the free scene's ready prompt answered after 3 s, plus the wall sizes
+    /// (14/13 stacks a side = 108 tiles), the hand materials, the flash's renderer, tile textures
+    /// and the fallback and kong voices.</summary>
     public static void DealTable()
     {
         Seated();
+        KernelServer.Scene(EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = new int[4] });
+        EngineHost.StepSeconds(3);
+        Find(UI, "UIGameReady/readyBtn").SendMessage("OnClick");
         GameLogic lg = GameLogic.instance;
         lg.defaultMat = new Material();
         lg.dinQueMat = new Material { color = new Color(0.5f, 0.5f, 0.5f, 1f) };
