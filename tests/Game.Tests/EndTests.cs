@@ -86,8 +86,7 @@ public class EndTests
         NoErrors();
 
         // The next free scene prompts again, 15 s from its own start.
-        Assert.True(KernelServer.Scene(EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = new int[4] }));
-        EngineHost.Step();
+        Assert.True(TableScene.Free(0, 0, 0, 0));
         Assert.Equal("time/5", UIObj("UIGameReady/TimeF2").GetComponent<UISprite>().spriteName);
         EngineHost.StepSeconds(14);
         Assert.False(EngineHost.QuitRequested);

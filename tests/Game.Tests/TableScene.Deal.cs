@@ -1,7 +1,6 @@
 // Test fixture (not in the game), the deal's part of the table: what the hand prefabs and the
 // InitGameInfo object carry as serialized values for the wall, the deal and the ding que.
 using CMD_SPARROW;
-using TCProtocol;
 using UnityEngine;
 
 public static partial class TableScene
@@ -12,7 +11,7 @@ public static partial class TableScene
     public static void DealTable()
     {
         Seated();
-        KernelServer.Scene(EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = new int[4] });
+        Free(0, 0, 0, 0);
         EngineHost.StepSeconds(3);
         Find(UI, "UIGameReady/readyBtn").SendMessage("OnClick");
         GameLogic lg = GameLogic.instance;

@@ -154,6 +154,14 @@ public static partial class TableScene
         Connect(0, User("Me"), User("East", 2), User("North"), User("West", 2));
     }
 
+    /// <summary>A GS_FREE scene with each chair's ready seconds, then a frame; whether it was handled.</summary>
+    public static bool Free(params int[] seconds)
+    {
+        bool handled = KernelServer.Scene(TCProtocol.EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = seconds });
+        EngineHost.Step();
+        return handled;
+    }
+
     static void Tables()
     {
         for (int i = 0; i < 4; i++)

@@ -29,8 +29,7 @@ public class TableTests
 
     static void Free(params int[] seconds)
     {
-        Assert.True(KernelServer.Scene(EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = seconds }));
-        EngineHost.Step();
+        Assert.True(TableScene.Free(seconds));
     }
 
     [Fact]
