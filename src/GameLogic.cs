@@ -171,6 +171,8 @@ public class GameLogic : MonoBehaviour
     private int leaveEnterView = -1;
 
     public static Dictionary<int, CMD_SPARROW.UpdateUserState> updatePlayerKV = new Dictionary<int, CMD_SPARROW.UpdateUserState>();
+    // The next key of updatePlayerKV: each queued change takes its own, so none is reused.
+    private static int updatePlayerKey = 0;
 
     public static GameLogic instance;
     private OpenInterface openInterface;
@@ -453,10 +455,10 @@ public class GameLogic : MonoBehaviour
     public void CreateDeskPlayer(CMD_SPARROW.TagUserData userEnter, int viewID, ushort wChairID, string name, ushort level)
     {
         // A seat or view that is still occupied causes the join to be queued in updatePlayerKV, to
-        // be retried from Update once the seat is freed. The index is the queue's current count.
+        // be retried from Update once the seat is freed. The index is the queue's next key.
         if (mapHandCTR.ContainsKey(viewID) || deskPlayerKV.ContainsKey(wChairID))
         {
-            int index = updatePlayerKV.Count;
+            int index = updatePlayerKey++;
             var temp = new CMD_SPARROW.UpdateUserState();
             temp.index = index;
 
@@ -584,8 +586,8 @@ public class GameLogic : MonoBehaviour
             tempData.isEnter = false;
             tempData.wChairID = (ushort)wChairID;
             tempData.viewID = viewID;
-            tempData.index = updatePlayerKV.Count;
-            updatePlayerKV.Add(updatePlayerKV.Count, tempData);
+            tempData.index = updatePlayerKey++;
+            updatePlayerKV.Add(tempData.index, tempData);
             return;
         }
 
@@ -942,8 +944,6 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void UpdateCardPosByDQ(byte dq)
     {
-        // A value of 3 returns at once, so the tong branch below is never reached.
-        if (dq.Equals(3)) return;
         HandController handCTR = mapHandCTR[(int)selfViewID];
         handCTR.playerInfo.SelectHuaSe = dq;
         List<GameObject> tempList = new List<GameObject>();
@@ -2041,7 +2041,13 @@ public class GameLogic : MonoBehaviour
         {
             byte jiangCard = jiangDatas[n];
             SortedDictionary<byte, int> tempcardData = new SortedDictionary<byte, int>(cardData);
-            tempcardData.Remove(jiangCard);
+            // Two copies make the pair; a third or fourth stays for the sets.
+            tempcardData[jiangCard] -= 2;
+            if (tempcardData[jiangCard] < 1)
+            {
+                tempcardData.Remove(jiangCard);
+            }
+            kindItems.Clear();
             List<byte> arrCard = new List<byte>(tempcardData.Keys);
             for (int i = 0; i < arrCard.Count; i++)
             {
@@ -2055,8 +2061,7 @@ public class GameLogic : MonoBehaviour
                     item.cbCardIndex[2] = temp;
                     item.cbWeaveKind = 2;
                     item.cbCenterCard = temp;
-                    // kindItems and analyseItems are instance fields that are never cleared here,
-                    // so their counts carry over between calls.
+                    // kindItems is cleared for each pair tried; analyseItems keeps every win found.
                     kindItems.Add(item);
                     if (tempcardData[temp] < 1)
                     {

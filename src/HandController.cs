@@ -623,7 +623,7 @@ public class HandController : MonoBehaviour
     /// </summary>
     public bool PlayChaPaiAnimation()
     {
-        if (playerInfo.ViewID == GameLogic.selfViewID || GameLogic.isEndGame || (currentOutCard.GetComponent<MouseListener>().GroupID == (lastCardGroupID - 1)))
+        if (playerInfo.ViewID == GameLogic.selfViewID || GameLogic.isEndGame || (currentOutCard != null && currentOutCard.GetComponent<MouseListener>().GroupID == (lastCardGroupID - 1)))
         {
             return true;
         }
@@ -882,7 +882,8 @@ public class HandController : MonoBehaviour
         string key = "colar" + cardID;
         try
         {
-            handMaJon.renderer.material.mainTexture = ResLoadController.cardsKV[key];
+            mainTexture = ResLoadController.cardsKV[key];
+            handMaJon.renderer.material.mainTexture = mainTexture;
 
             key += "_NRM";
             normalMap = ResLoadController.cardsKV[key];

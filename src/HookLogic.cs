@@ -20,9 +20,9 @@ public class HookLogic : MonoBehaviour {
     public struct MouseHookStruct
     {
         public PointXY pt;
-        public Int32 hwnd;
+        public IntPtr hwnd;
         public Int32 wHitTestCode;
-        public Int32 dwExtraInfo;
+        public IntPtr dwExtraInfo;
     }
     public struct KeyBoardHookStruct
     {

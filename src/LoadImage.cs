@@ -25,7 +25,7 @@ public class LoadImage : MonoBehaviour {
 		if(System.IO.File.Exists(xmlPath)){
 			XmlDocument xmlDoc = new XmlDocument();
 			xmlDoc.Load(xmlPath);
-			XmlNodeList nodeList = xmlDoc.SelectSingleNode("config").ChildNodes;
+			XmlNodeList nodeList = xmlDoc.SelectSingleNode("config").SelectNodes("*");
 			imageCount = nodeList.Count;
 			images = new Texture[imageCount];
 			int j=0;
@@ -33,7 +33,10 @@ public class LoadImage : MonoBehaviour {
 				tempPath = imagePath + element.GetAttribute("img")+".jpg";
 				Debug.Log(element.GetAttribute("img")+".jpg"+"://name:"+element.GetAttribute("name"));
 				debugMessage = tempPath;
-				www = new WWW(tempPath);
+				if(www != null){
+					www.Dispose();
+				}
+				www = new WWW("file://" + tempPath);
 				// Suspends the coroutine until this request finishes, so files load strictly in
 				// order.
 				yield return www;

@@ -113,9 +113,8 @@ public class MaJhongControllers : MonoBehaviour
         }
         else if (id == 2)
         {
-            // This check compares flashMyCard with Equals(null) but has no reference-null test of
-            // its own.
-            if (flashMyCard.Equals(null))
+            // As above: a null reference or a destroyed object.
+            if (!flashMyCard || flashMyCard.Equals(null))
             {
                 flashMyCard = GameObject.Find("FlashMe");
             }

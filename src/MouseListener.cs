@@ -196,6 +196,7 @@ public class MouseListener : MonoBehaviour {
             if(huCardTips != null) {
                 tingUI.DestoryUI();
             }
+            fxKuang.SetActive(false);
         }
 	}
 

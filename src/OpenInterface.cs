@@ -147,7 +147,7 @@ public class OpenInterface : MonoBehaviour
     public static extern bool IsAllowUserLookon();
 
     //设置允许旁观
-    [DllImport("ClientKernel3D", EntryPoint = "IsAllowUserLookon", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
+    [DllImport("ClientKernel3D", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
     public static extern bool AllowUserLookon(UInt32 dwUserID, bool bAllowLookon);
 
     //当前视角
@@ -275,12 +275,14 @@ public class OpenInterface : MonoBehaviour
     {
         if (isNext && readyInit != null)
         {
-            // Odd whole seconds of fixed time give v = 1. On such frames all three dots turn white
-            // and the red highlight moves to the next one. For example, with next at 3 it becomes
-            // 4, wraps to 1, and link1 turns red.
-            int v = Mathf.CeilToInt(Time.fixedTime) % 2;
-            if (v>0)
+            // Odd whole seconds of fixed time give v = 1. On the first frame of such a second all
+            // three dots turn white and the red highlight moves to the next one. For example, with
+            // next at 3 it becomes 4, wraps to 1, and link1 turns red.
+            int second = Mathf.CeilToInt(Time.fixedTime);
+            int v = second % 2;
+            if (v>0 && second != linkSecond)
             {
+                linkSecond = second;
                 readyInit.transform.FindChild("link1").GetComponent<UISprite>().color = Color.white;
                 readyInit.transform.FindChild("link2").GetComponent<UISprite>().color = Color.white;
                 readyInit.transform.FindChild("link3").GetComponent<UISprite>().color = Color.white;
@@ -298,12 +300,14 @@ public class OpenInterface : MonoBehaviour
             // The replay goes through the same dispatcher as live messages. isLockReConn was just
             // checked false, so the entry is handled rather than re-queued.
             CBGameMessageDo(cmds[0].cm, cmds[0].point, cmds[0].wDataSize);
+            Marshal.FreeHGlobal(cmds[0].point);
             cmds.RemoveAt(0);
             cmds.Sort();
         }
     }
 
     private int next = 0;
+    private int linkSecond = 0;
 
     //初始化客户端
     public void ClientInitKX()
@@ -650,15 +654,19 @@ public class OpenInterface : MonoBehaviour
     //收到游戏消息
     public static bool CBGameMessageDo(CMD_SPARROW.CMD_Command cmd, IntPtr point, UInt16 wDataSize)
     {
-        // While a reconnect is being rebuilt, the raw pointer and size are stored in place of a
-        // parsed struct, and the call reports success. Update replays the entry through this
-        // method after the lock lifts.
+        // While a reconnect is being rebuilt, a copy of the payload (the kernel's buffer lasts only
+        // for this call) and its size are stored in place of a parsed struct, and the call reports
+        // success. Update replays the entry through this method after the lock lifts, then frees
+        // the copy.
         if (isLockReConn) {
             //缓存网络消息
             CMD_SPARROW.ServerSendCMD nsCMD;
             nsCMD = new CMD_SPARROW.ServerSendCMD();
             nsCMD.cm = cmd;
-            nsCMD.point = point;
+            byte[] data = new byte[wDataSize];
+            Marshal.Copy(point, data, 0, wDataSize);
+            nsCMD.point = Marshal.AllocHGlobal(wDataSize);
+            Marshal.Copy(data, 0, nsCMD.point, wDataSize);
             nsCMD.wDataSize = wDataSize;
 
             OpenInterface._instance.cmds.Add(nsCMD);

@@ -424,6 +424,7 @@ public class ResLoadController : MonoBehaviour {
         {
             lens += fileStream.Read(fileBytes, lens, (fileBytes.Length-lens));
         }
+        fileStream.Close();
         return fileBytes;
     }
 

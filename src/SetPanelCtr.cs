@@ -335,8 +335,8 @@ public class SetPanelCtr : MonoBehaviour
             else if (str == "1195x850")
             {
                 // Uses the last entry of Screen.resolutions as the largest the display offers.
-                // Both larger sizes are applied only if that entry is above 1195x850; otherwise
-                // the pick is silently ignored.
+                // Each larger size is applied only if that entry is above it; otherwise the pick
+                // is silently ignored.
                 Resolution endRes = Screen.resolutions[Screen.resolutions.Length - 1];
                 if (endRes.height > 850 && endRes.width > 1195)
                 {
@@ -346,7 +346,7 @@ public class SetPanelCtr : MonoBehaviour
             else if (str == "1406x1000")
             {
                 Resolution endRes = Screen.resolutions[Screen.resolutions.Length - 1];
-                if (endRes.height > 850 && endRes.width > 1195)
+                if (endRes.height > 1000 && endRes.width > 1406)
                 {
                     Screen.SetResolution(1406, 1000, false);
                 }
@@ -577,8 +577,6 @@ public class SetPanelCtr : MonoBehaviour
                     PlayerPrefs.SetInt("deskUI", deskKey);
                     break;
                 case (int)EU_BTN_KEY.BTN_UP_CARD_BG://牌飘背景
-                    // cardKey starts at 0 and is never loaded from PlayerPrefs, so the first click
-                    // always gives 1 whatever "cardUI" holds.
                     cardKey = cardKey < 12 ? cardKey += 1 : 1;
                     ChangeDeskTexture(cardKey, false);
                     PlayerPrefs.SetInt("cardUI", cardKey);
@@ -658,9 +656,8 @@ public class SetPanelCtr : MonoBehaviour
         byte[] byts = cutImage.EncodeToPNG();
         //获得当前桌面
         string toPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
-        // "hh" is a 12-hour clock with no AM/PM, so morning and evening shots taken at the same
-        // clock time share a name, and the later one overwrites the earlier file.
-        string name = DateTime.Now.ToString("yyyy-MM-dd hh_mm_ss");
+        // "HH" is the 24-hour clock, so morning and evening shots get different names.
+        string name = DateTime.Now.ToString("yyyy-MM-dd HH_mm_ss");
         name = "XueZhan" + name;
         toPath = toPath + "/" + name + ".png";//拼接完整的路径
         File.WriteAllBytes(toPath, byts);
@@ -742,8 +739,10 @@ public class SetPanelCtr : MonoBehaviour
         }
 
         //桌布和牌飘背景设置
-        ChangeDeskTexture(PlayerPrefs.GetInt("deskUI"), true);
-        ChangeDeskTexture(PlayerPrefs.GetInt("cardUI"), false);
+        deskKey = PlayerPrefs.GetInt("deskUI");
+        cardKey = PlayerPrefs.GetInt("cardUI");
+        ChangeDeskTexture(deskKey, true);
+        ChangeDeskTexture(cardKey, false);
 
         if (PlayerPrefs.HasKey("cardVertical"))
         {

@@ -3,10 +3,10 @@ using UnityEngine;
 public class TooltipController : MonoBehaviour
 {
     /// <summary>
-    /// Every instance looks up the scene object named "Tooltip" and hides it, so all instances
-    /// share one tooltip.
+    /// The first instance looks up the scene object named "Tooltip" and hides it; all instances
+    /// share that one tooltip.
     /// </summary>
-    private GameObject Tooltip = null;
+    private static GameObject Tooltip = null;
     void Start()
     {
         //桌面标题

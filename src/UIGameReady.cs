@@ -62,7 +62,8 @@ public class UIGameReady : MonoBehaviour
             }
             if (currentTime <= 0)
             {
-                // Running out of time leaves the game instead of readying.
+                // Running out of time leaves the game instead of readying, once.
+                isBegin = false;
                 GameLogic.ExitGame();
                 return;
             }

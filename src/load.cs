@@ -11,6 +11,7 @@ using UnityEngine;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Load : MonoBehaviour
 {
@@ -217,13 +218,13 @@ public class Test : MonoBehaviour
         if (GUILayout.Button("SetCamera"))
         {
             Vector3 omj = camera.transform.localEulerAngles;
-            // float.Parse throws on empty or malformed text and uses the current culture's decimal
-            // separator, so one bad field aborts the rest of this button's handler.
-            camera.transform.localPosition = new Vector3(float.Parse(cameraX), float.Parse(cameraY), float.Parse(cameraZ));
-            omj.x = float.Parse(cameraRx);
+            // float.Parse throws on empty or malformed text, so one bad field aborts the rest of
+            // this button's handler. The fields use "." whatever the system's culture.
+            camera.transform.localPosition = new Vector3(float.Parse(cameraX, CultureInfo.InvariantCulture), float.Parse(cameraY, CultureInfo.InvariantCulture), float.Parse(cameraZ, CultureInfo.InvariantCulture));
+            omj.x = float.Parse(cameraRx, CultureInfo.InvariantCulture);
             camera.transform.localEulerAngles = omj;
 
-            camera.orthographicSize = float.Parse(camera13Size);
+            camera.orthographicSize = float.Parse(camera13Size, CultureInfo.InvariantCulture);
         }
 
         if (GUILayout.Button("DefaultCamera"))
@@ -235,7 +236,7 @@ public class Test : MonoBehaviour
 
         if (GUILayout.Button("SetLight"))
         {
-            Light13.intensity = float.Parse(lightide);
+            Light13.intensity = float.Parse(lightide, CultureInfo.InvariantCulture);
         }
     }
 

@@ -1,16 +1,17 @@
-// Stands in for UnityEngine.WWW (Unity engine): reads a local file (a file:// URL, or a plain path), done in the
-// frame after it was made; a coroutine that yields it waits until then. Other URLs fail: there is no network.
-// assetBundle reads the bytes as a placeholder package (see AssetBundle).
+// Stands in for UnityEngine.WWW (Unity engine): reads a local file (a file:// URL), done in the frame after
+// it was made; a coroutine that yields it waits until then. Other URLs fail: there is no network, and a
+// plain path is no URL. assetBundle reads the bytes as a placeholder package (see AssetBundle); Dispose
+// lets the bytes go.
 using System;
 using System.IO;
 using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly int createdFrame = Time.frameCount;
-        readonly byte[] data;
+        byte[] data;
         readonly string failure;
         AssetBundle bundle;
 
@@ -21,9 +22,9 @@ namespace UnityEngine
             {
                 path = Uri.UnescapeDataString(url.Substring(7));
             }
-            else if (url.Contains("://"))
+            else
             {
-                failure = "Couldn't resolve host name";
+                failure = url.Contains("://") ? "Couldn't resolve host name" : "<url> malformed";
                 return;
             }
             if (File.Exists(path))
@@ -34,6 +35,12 @@ namespace UnityEngine
             {
                 failure = "Couldn't open file " + path;
             }
+        }
+
+        public void Dispose()
+        {
+            data = null;
+            bundle = null;
         }
 
         public bool isDone

@@ -44,12 +44,6 @@ typedef void (*CloseCB)(void);
 typedef int (*TimerCB)(uint16_t chair, uint32_t elapse, uint32_t timerID);
 typedef void (*UserCB)(void *user, uint16_t chair, int lookon);
 
-typedef struct Buffer
-{
-    struct Buffer *next;
-    unsigned char data[];
-} Buffer;
-
 static struct
 {
     SceneNewCB sceneNew;
@@ -66,8 +60,11 @@ static struct
     uint16_t meChair;
     int seated[CHAIRS];
     TagUserData users[CHAIRS];
-    Buffer *messages; /* payloads stay valid until KX_Reset: the client may queue the pointers */
 } k;
+
+/* The kernel's one receive buffer: a message's payload is valid only during its callback, and the
+   next message overwrites it. */
+static unsigned char received[65536];
 
 static char *logPath;
 static uint16_t levelText[32];
@@ -149,11 +146,16 @@ EXPORT int IsAllowLookon(void)
     return k.allowLookon;
 }
 
-/* Imported twice under this entry point: as a getter and as a setter (dwUserID, bAllowLookon);
-   the getter's call passes no arguments, so they are not read. */
 EXPORT int IsAllowUserLookon(void)
 {
     return k.allowLookon;
+}
+
+EXPORT int AllowUserLookon(uint32_t userID, int allowLookon)
+{
+    (void)userID;
+    k.allowLookon = allowLookon != 0;
+    return 1;
 }
 
 EXPORT const char *GetServerAttribute(void)
@@ -244,16 +246,10 @@ EXPORT void KX_SetLogPath(const char *path)
     logPath = path ? strdup(path) : NULL;
 }
 
-/* Forgets callbacks, key, flags, status, users and held payloads (the log path stays). */
+/* Forgets callbacks, key, flags, status and users (the log path stays). */
 EXPORT void KX_Reset(void)
 {
     free(k.key);
-    while (k.messages)
-    {
-        Buffer *next = k.messages->next;
-        free(k.messages);
-        k.messages = next;
-    }
     memset(&k, 0, sizeof k);
 }
 
@@ -348,23 +344,19 @@ EXPORT int KX_GameScene(uint8_t status, const void *data, uint16_t size)
     return handled;
 }
 
-/* A game message: the payload is copied into the kernel's keeping; returns the callback's result. */
+/* A game message: the payload is received into the kernel's buffer; returns the callback's result. */
 EXPORT int KX_GameMessage(uint16_t mainCmd, uint16_t subCmd, const void *data, uint16_t size)
 {
-    Buffer *b = malloc(sizeof(Buffer) + size + 1);
-    if (!b || !k.message)
+    if (!k.message)
     {
-        free(b);
         return 0;
     }
     if (size)
     {
-        memcpy(b->data, data, size);
+        memcpy(received, data, size);
     }
-    b->next = k.messages;
-    k.messages = b;
     CMD_Command cmd = { mainCmd, subCmd };
-    return k.message(cmd, b->data, size);
+    return k.message(cmd, received, size);
 }
 
 EXPORT void KX_Close(void)

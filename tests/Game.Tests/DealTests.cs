@@ -138,6 +138,7 @@ public class DealTests
 
         SendCard(1, 7, true);
         HandController east = GameLogic.mapHandCTR[3];
+        east.gameObject.SendMessage("PlayChaPaiAnimation");     // east has discarded nothing yet
         Assert.Contains(top, east.self13CardsKV.Values);
         Assert.Equal(0, top.GetComponent<MouseListener>().CardID);
         Assert.Equal(106, MaJhongControllers._instance.NextDestoryEndCardID);
@@ -148,22 +149,26 @@ public class DealTests
         Clean();
     }
 
-    [Fact]
-    public void ServerDingQueUnlikeOwnPickIsAdoptedFadedAndGroupedLast()
+    [Theory]
+    [InlineData(false, 1)]
+    [InlineData(true, 3)]   // tong, the third suit
+    public void ServerDingQueUnlikeOwnPickIsAdoptedFadedAndGroupedLast(bool pickWan, byte server)
     {
         TestSetup.Fresh();
         TableScene.Deal(0, Hand14);
-        TableScene.Get<UIDinQueTime>().tiao.SendMessage("OnClick");
-        KernelServer.Message(GameCMD.SUB_S_CHOOSEMASK, new CMD_S_ChooseMask { cbChooseMask = new byte[] { 1, 1, 2, 3 } });
+        UIDinQueTime dq = TableScene.Get<UIDinQueTime>();
+        (pickWan ? dq.wan : dq.tiao).SendMessage("OnClick");
+        KernelServer.Message(GameCMD.SUB_S_CHOOSEMASK, new CMD_S_ChooseMask { cbChooseMask = new byte[] { server, 1, 2, 3 } });
         EngineHost.StepSeconds(0.5f);
 
-        Assert.Equal(1, GameLogic.instance.selectMode);
+        Assert.Equal(server, GameLogic.instance.selectMode);
+        int kept = Hand14.Count(id => id >> 4 != server - 1);
         foreach (MouseListener card in TableScene.Me.self13CardsKV.Values.Select(c => c.GetComponent<MouseListener>()))
         {
             // (tiles of the suit picked first stay faded: CheckCardToAlpha only ever fades)
-            bool wan = card.CardID <= 9;
-            Assert.True(!wan || card.renderer.material.color.Equals(GameLogic.instance.dinQueMat.color));
-            Assert.Equal(wan, card.GetUsePosID() >= 5);
+            bool lacking = card.CardID >> 4 == server - 1;
+            Assert.True(!lacking || card.renderer.material.color.Equals(GameLogic.instance.dinQueMat.color));
+            Assert.Equal(lacking, card.GetUsePosID() >= kept);
         }
         Clean();
     }

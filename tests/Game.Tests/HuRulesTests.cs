@@ -188,6 +188,8 @@ public class HuRulesTests
     [InlineData("123m 456m 55s", true)]
     [InlineData("11m 222s 456s", true)]
     [InlineData("124m 456m 55s", false)]
+    [InlineData("11123m 456s", true)]    // the pair from three copies, the third in a run
+    [InlineData("11m 234m 55s 7s", false)]   // sets found with the 1m pair don't count for the 5s pair
     public void TestHuCardFindsAPairAndTheSets(string cards, bool hu)
     {
         Deal(0, cards);

@@ -2,6 +2,7 @@
 // and camera panels, the mouse hook, the image list and the tooltip.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
@@ -202,10 +203,10 @@ public class PanelTests
         EngineHost.StepSeconds(1.9f);
         Assert.False(File.Exists(TestSetup.User32Log));
         EngineHost.StepSeconds(0.2f);
-        IntPtr info = Marshal.AllocHGlobal(20);
+        IntPtr info = Marshal.AllocHGlobal(32);     // MOUSEHOOKSTRUCT in a 64-bit process
         try
         {
-            Marshal.Copy(new byte[20], 0, info, 20);
+            Marshal.Copy(new byte[32], 0, info, 32);
             KernelServer.U32_SendMouseEvent(0, (IntPtr)0x200, info);
         }
         finally
@@ -223,15 +224,17 @@ public class PanelTests
         EngineHost.DataPath = Path.Combine(TestSetup.Dir, "Data");
         Directory.CreateDirectory(EngineHost.DataPath + "/Resources/XML");
         File.WriteAllText(EngineHost.DataPath + "/Resources/XML/ImageConfig.xml",
-            "<config><image img=\"/a\" name=\"A\"/><image img=\"/b\" name=\"B\"/></config>");
+            "<config><image img=\"/b\" name=\"B\"/><image img=\"/a\" name=\"A\"/></config>");
         File.WriteAllBytes(TestSetup.Dir + "/a.jpg", new byte[] { 0xFF, 0xD8 });
-        new GameObject("LoadImage").AddComponent<LoadImage>();
+        LoadImage loader = new GameObject("LoadImage").AddComponent<LoadImage>();
         EngineHost.Step();
-        Assert.Equal(new[] { "/a.jpg://name:A" }, EngineHost.Log);
+        Assert.Equal(new[] { "/b.jpg://name:B" }, EngineHost.Log);
         EngineHost.Step();
-        Assert.Equal(new[] { "/a.jpg://name:A", "/b.jpg://name:B" }, EngineHost.Log);
+        Assert.Equal(new[] { "/b.jpg://name:B", "/a.jpg://name:A" }, EngineHost.Log);
         EngineHost.Step(2);
         Assert.Equal(2, EngineHost.Log.Count);
+        WWW last = (WWW)typeof(LoadImage).GetField("www", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(loader);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, last.bytes);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -258,5 +261,13 @@ public class PanelTests
         Assert.True(tooltip.activeSelf);
         desk.SendMessage("OnMouseExit");
         Assert.False(tooltip.activeSelf);
+
+        GameObject other = new GameObject("OtherTitle");   // starts once the tooltip is hidden
+        other.AddComponent<BoxCollider>();
+        other.AddComponent<TooltipController>();
+        EngineHost.Step();
+        other.SendMessage("OnMouseEnter");
+        Assert.True(tooltip.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

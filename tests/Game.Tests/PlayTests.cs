@@ -321,6 +321,7 @@ public class PlayTests
 
         Assert.Equal("woman hu", AudioPlayCtr.instance.audioViews[2].clip.name);
         Assert.True(east.isHu && east.GetComponent<Animation>().isPlaying && Fx(GameLogic.EU_EFFECT_ID.ACTION_HU).activeSelf);
+        Assert.Equal("colar33", east.handMaJon.renderer.material.mainTexture?.name);    // the tile in the winner's hand
         Assert.Equal(("hu", Color.yellow), (mine.renderer.material.name, mine.renderer.material.color));
         east.gameObject.SendMessage("EvtCreateHuACard");
         GameObject won = Fx(GameLogic.EU_EFFECT_ID.FX_HU_CARD).transform.parent.gameObject;

@@ -221,7 +221,8 @@ public class SettingsTests
         TestSetup.Fresh();
         SetPanelCtr p = Panel(Enumerable.Range(1, 13).Select(i => "desk" + i).Append("back1").ToArray());
         EngineHost.StepSeconds(1f);
-        for (int i = 0; i < 13; i++)
+        Assert.Equal(("desk9", "back1"), (DeskTexture().name, BackTexture().name));   // the saved defaults
+        for (int i = 0; i < 4; i++)
         {
             Click(p.btnDeskUI);
         }
@@ -229,9 +230,6 @@ public class SettingsTests
         Click(p.btnDeskUI);
         Assert.Equal(("desk1", 1), (DeskTexture().name, PlayerPrefs.GetInt("deskUI")));
 
-        wallBack.GetComponent<Renderer>().sharedMaterial.mainTexture = null;
-        Click(p.btnCardBgUI);
-        Assert.Equal("back1", BackTexture().name);
         Click(p.btnCardBgUI);
         Assert.Equal(("back1", 2), (BackTexture().name, PlayerPrefs.GetInt("cardUI")));
         Assert.Contains(EngineHost.Log, l => l.Contains("KeyNotFoundException"));

@@ -39,8 +39,9 @@ public class TableTests
         TableScene.Build();
         EngineHost.Step(3);
         GameObject dots = GameObject.Find("OffSetConn");
-        UISprite link3 = TableScene.Find(dots, "link3").GetComponent<UISprite>();
-        Assert.Equal(Color.red, link3.color);
+        UISprite link1 = TableScene.Find(dots, "link1").GetComponent<UISprite>();
+        Assert.Equal(Color.red, link1.color);   // one step a second, not one a frame
+        Assert.Equal(Color.white, TableScene.Find(dots, "link3").GetComponent<UISprite>().color);
         PlayerPrefs.SetString("KeyValue", " KEY42 ");
 
         TableScene.Open.ClientInitKX();
@@ -48,7 +49,7 @@ public class TableTests
 
         Assert.Equal("KEY42", KernelServer.Key);
         Assert.False(dots.activeSelf);
-        Assert.Equal(Color.red, link3.color);
+        Assert.Equal(Color.red, link1.color);
         Assert.Equal(new[] { "SendNullData " + (int)EU_USER_SUB.SUB_C_START }, TestSetup.KernelLines());
         Assert.True(KernelServer.Message(GameCMD.SUB_FORCE_USER_LEAVE, null));
         Assert.True(KernelServer.Scene(EU_GAME_STATUS.GS_FREE, new CMD_S_StatusFree { nSecond = new int[4] }));
@@ -104,6 +105,28 @@ public class TableTests
         Assert.Equal("New", Seat(1).playerInfo.UserName);
         Assert.Equal("New", Text(Seat(1).userView, "Name"));
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Each waiting change keeps its own key, so a leave queued after another was applied waits too.
+    [Fact]
+    public void LeavesQueuedAtRoundEndAreAllApplied()
+    {
+        TestSetup.Fresh();
+        TableScene.Seated();
+        GameLogic.isLock = true;
+        KernelServer.KX_UserLeave(1);
+        KernelServer.KX_UserLeave(3);
+        GameLogic.isLock = false;
+        EngineHost.Step();
+        Assert.Single(GameLogic.updatePlayerKV);
+
+        GameLogic.isLock = true;
+        KernelServer.KX_UserLeave(2);
+        Assert.Equal(2, GameLogic.updatePlayerKV.Count);
+        GameLogic.isLock = false;
+        EngineHost.Step(2);
+        Assert.Equal(new[] { 0 }, GameLogic.deskPlayerKV.Keys);
+        Assert.DoesNotContain(EngineHost.Log, l => l.Contains("UserLeaveError"));
     }
 
     [Fact]
@@ -234,6 +257,9 @@ public class TableTests
         EngineHost.StepSeconds(2);
         Assert.True(EngineHost.QuitRequested);
         Assert.Empty(ResLoadController.cardsKV);
+        ResLoadController.cardsKV["kept"] = null;    // the exit runs once, not every frame after
+        EngineHost.Step();
+        Assert.Single(ResLoadController.cardsKV);
     }
 
     [Fact]
