@@ -684,7 +684,7 @@ public class HandController : MonoBehaviour
         isResetCardRotation = false;
         currentOutCard = cardGo;
 
-        cardGo.GetComponent<MouseListener>().cardInfo.CardState = (int)GameLogic.EU_CARD_STATE.CS_DESK;
+        cardGo.GetComponent<MouseListener>().cardInfo.CardState = GameLogic.EU_CARD_STATE.CS_DESK;
         if (animation.isPlaying)
         {
             ActionTask info = new ActionTask();
@@ -2576,7 +2576,7 @@ public class HandController : MonoBehaviour
             currentOutCard = GameLogic.instance.fourWallMJKV[MaJhongControllers.NextDestoryCardID];
             currentOutCard.name = "CloneCard";
             CardInfo _tempInfo = new CardInfo();
-            _tempInfo.CardState = (int)GameLogic.EU_CARD_STATE.CS_DESK;
+            _tempInfo.CardState = GameLogic.EU_CARD_STATE.CS_DESK;
             _tempInfo.GroupID = lastCardGroupID;
             _tempInfo.ViewID = (int)roomPos;
             _tempInfo.Card = currentOutCard;
@@ -2717,7 +2717,7 @@ public class HandController : MonoBehaviour
 
 
                 CardInfo tempCard = new CardInfo();
-                tempCard.CardState = (int)GameLogic.EU_CARD_STATE.CS_13_CARD;
+                tempCard.CardState = GameLogic.EU_CARD_STATE.CS_13_CARD;
                 tempCard.GroupID = lastCardGroupID;
                 tempCard.ViewID = (int)roomPos;
                 tempCard.Card = GOCard;
@@ -2733,7 +2733,7 @@ public class HandController : MonoBehaviour
 
                 if (GameLogic.selfViewID == playerInfo.ViewID)
                 {
-                    tempCard.CardID = Convert.ToByte(selfList[i]);
+                    tempCard.CardID = selfList[i];
                     GOCard.GetComponent<MouseListener>().SetCardIsMouse(!(huCardID >= 1));
                     GOCard.GetComponent<MouseListener>().SetCardInfo(tempCard, _self13Temp, true);
                     GOCard.renderer.material.color = gameLogicRef.my13CardMat.color;
