@@ -598,7 +598,7 @@ public class HandController : MonoBehaviour
             info.WinView = winViewID;
             info.LoseView = loseViewID;
             info.Effid = isZiMo ? GameLogic.EU_EFFECT_ID.FX_HU_ZIMO_ID : GameLogic.EU_EFFECT_ID.FX_HU_DIAN_ID;
-            info.WikType = isZiMo ? (byte)128 : (byte)64;
+            info.WikType = isZiMo ? (byte)EU_WIK_TYPE.wIK_ZI_MO : (byte)EU_WIK_TYPE.wIK_CHI_HU;
             taskKV.Add(info);
             isCheckAction = true;
             return true;
@@ -729,7 +729,7 @@ public class HandController : MonoBehaviour
         currentOutCard.GetComponent<MouseListener>().cardInfo.OutGroupID =outCardCount;
         cardGo.SetActive(false);
 
-        AudioClip clip = ResLoadController.GetCardAudioClip(cardID, playerInfo.IsMan, 0);		//播放出牌声音
+        AudioClip clip = ResLoadController.GetCardAudioClip(cardID, playerInfo.IsMan, GameLogic.MaJhongWik.WIK_NULL);		//播放出牌声音
         if (clip)
         {
             AudioPlayCtr.instance.PlayAudioByClip(clip, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Wall);
@@ -1509,7 +1509,7 @@ public class HandController : MonoBehaviour
                     byte tempCardID = tempList[i].CardID;
                     if (GameLogic.instance.selectMode.Equals((byte)1))
                     {
-                        if (tempCardID >= 1 && tempCardID <= 9)
+                        if (tempCardID >= (int)GameLogic.EU_SelectModeVal.WanMin && tempCardID <= (int)GameLogic.EU_SelectModeVal.WanMax)
                         {
                             tempHasCards.Add(tempList[i]);
                         }
@@ -1520,7 +1520,7 @@ public class HandController : MonoBehaviour
                     }
                     else if (GameLogic.instance.selectMode.Equals((byte)2))
                     {
-                        if (tempCardID >= 17 && tempCardID <= 25)
+                        if (tempCardID >= (int)GameLogic.EU_SelectModeVal.TiaoMin && tempCardID <= (int)GameLogic.EU_SelectModeVal.TiaoMax)
                         {
                             tempHasCards.Add(tempList[i]);
                         }
@@ -1531,7 +1531,7 @@ public class HandController : MonoBehaviour
                     }
                     else if (GameLogic.instance.selectMode.Equals((byte)3))
                     {
-                        if (tempCardID >= 33 && tempCardID <= 41)
+                        if (tempCardID >= (int)GameLogic.EU_SelectModeVal.TongMin && tempCardID <= (int)GameLogic.EU_SelectModeVal.TongMax)
                         {
                             tempHasCards.Add(tempList[i]);
                         }
