@@ -1025,14 +1025,14 @@ public class HandController : MonoBehaviour
     {
         bool tIsRote = false;
 
-        bool isAcX = posID == 2;
-        bool isBaX = posID == 0;
-        bool isRatX = posID == 1;
+        bool isLastSlot = posID == 2;
+        bool isFirstSlot = posID == 0;
+        bool isSecondSlot = posID == 1;
 
         if (pengGangKey == GameLogic.EU_EFFECT_ID.FX_GANG_WIND_ID)
         {
-            isAcX = false;
-            isAcX = posID == 3;
+            isLastSlot = false;
+            isLastSlot = posID == 3;
         }
 
         Quaternion _rot = GameLogic.mapHandCTR[GameLogic.selfViewID].startOutCard.transform.rotation;
@@ -1040,7 +1040,7 @@ public class HandController : MonoBehaviour
         if (loseViewID >= (int)GameLogic.EU_ViewID.View0 && loseViewID <= (int)GameLogic.EU_ViewID.View3)			//确定吃牌旋转位置
         {
             //下家旋转
-            if (((loseViewID - playerInfo.ViewID == 1) || (playerInfo.ViewID - loseViewID == 3)) && isAcX)
+            if (((loseViewID - playerInfo.ViewID == 1) || (playerInfo.ViewID - loseViewID == 3)) && isLastSlot)
             {
                 loseViewID = playerInfo.ViewID - 1;
                 if (loseViewID < (int)GameLogic.EU_ViewID.View0)
@@ -1054,7 +1054,7 @@ public class HandController : MonoBehaviour
                 isBeforeLeftCard = true;
             }
             //上家旋转
-            else if (((playerInfo.ViewID - loseViewID == 1) || (playerInfo.ViewID - loseViewID == -3)) && isBaX)
+            else if (((playerInfo.ViewID - loseViewID == 1) || (playerInfo.ViewID - loseViewID == -3)) && isFirstSlot)
             {
                 loseViewID = playerInfo.ViewID + 1;
                 if (loseViewID > (int)GameLogic.EU_ViewID.View3)
@@ -1067,7 +1067,7 @@ public class HandController : MonoBehaviour
                 tIsRote = true;
             }
             //ZJ旋转
-            else if ((Mathf.Abs(loseViewID - playerInfo.ViewID) == 2 || loseViewID == GameLogic.selfViewID) && isRatX)
+            else if ((Mathf.Abs(loseViewID - playerInfo.ViewID) == 2 || loseViewID == GameLogic.selfViewID) && isSecondSlot)
             {
                 if (pengGangKey == GameLogic.EU_EFFECT_ID.FX_PENG_EFCT_ID && Mathf.Abs(loseViewID - playerInfo.ViewID) == 2)
                 {
@@ -1094,7 +1094,7 @@ public class HandController : MonoBehaviour
 
             if (tIsRote)
             {
-                if (isRatX || isBaX)
+                if (isSecondSlot || isFirstSlot)
                 {
                     for (int cg = posID + 1; cg < listActionPos.Count; cg++)
                     {
