@@ -1549,25 +1549,25 @@ public class HandController : MonoBehaviour
                 tempList = tempOldList;
             }
 
-            int initCGID = 0;
-            foreach (CardInfo go in tempList)
+            int posID = 0;
+            foreach (CardInfo info in tempList)
             {
-                if (self13CardsKV.ContainsKey(go.GroupID))
+                if (self13CardsKV.ContainsKey(info.GroupID))
                 {
-                    _mjPos = self13CardsPosKV[initCGID];
-                    GameObject go1 = self13CardsKV[go.GroupID];
-                    LeanTween.move(go1, _mjPos, 0.15f);
-                    go1.GetComponent<MouseListener>().oldMJPos = _mjPos;
-                    go1.GetComponent<MouseListener>().SetUsePosID(initCGID);
-                    initCGID++;
+                    _mjPos = self13CardsPosKV[posID];
+                    GameObject cardGo = self13CardsKV[info.GroupID];
+                    LeanTween.move(cardGo, _mjPos, 0.15f);
+                    cardGo.GetComponent<MouseListener>().oldMJPos = _mjPos;
+                    cardGo.GetComponent<MouseListener>().SetUsePosID(posID);
+                    posID++;
                 }
                 else
                 {
-                    Debug.LogError("loseGroupID:" + go.GroupID);
+                    Debug.LogError("loseGroupID:" + info.GroupID);
                 }
             }
 
-            lastAddPos = cardAllSize < 11 ? self13CardsPosKV[initCGID + 1] : lastAddPos;
+            lastAddPos = cardAllSize < 11 ? self13CardsPosKV[posID + 1] : lastAddPos;
 
             if (self13CardsKV.Count < 11 && self13CardInfoKV.Count > 1)
             {
