@@ -1809,16 +1809,16 @@ public class HandController : MonoBehaviour
     /// </summary>
     public void EvtPushCard2Left()
     {
-        float ff = 0;
+        float handXZ = 0;
         if (isOffsetX)
         {
-            ff = hand.transform.localPosition.x - mjOffset.x * 2;
-            LeanTween.moveLocalX(hand, ff, 0.25f);
+            handXZ = hand.transform.localPosition.x - mjOffset.x * 2;
+            LeanTween.moveLocalX(hand, handXZ, 0.25f);
         }
         else
         {
-            ff = hand.transform.localPosition.z - mjOffset.z * 2;
-            LeanTween.moveLocalZ(hand, ff, 0.25f);
+            handXZ = hand.transform.localPosition.z - mjOffset.z * 2;
+            LeanTween.moveLocalZ(hand, handXZ, 0.25f);
         }
         UpdateMyCardsPosByID();
     }
@@ -1828,20 +1828,20 @@ public class HandController : MonoBehaviour
     /// </summary>
     public void EvtChaPaiHandMove()
     {
-        int tempRand = self13CardsKV.Count + 1 - randPosID + PengGangCount;			//路线2
+        int cardSteps = self13CardsKV.Count + 1 - randPosID + PengGangCount;			//路线2
 
-        float ff = 0;
+        float handXZ = 0;
 
-        float timeDis = 0.03f * tempRand;
+        float timeDis = 0.03f * cardSteps;
         if (isOffsetX)
         {
-            ff = hand.transform.localPosition.x - mjOffset.x * tempRand + mjOffset.x / 1.9f;
-            LeanTween.moveLocalX(hand, ff, timeDis);		//路线1
+            handXZ = hand.transform.localPosition.x - mjOffset.x * cardSteps + mjOffset.x / 1.9f;
+            LeanTween.moveLocalX(hand, handXZ, timeDis);		//路线1
         }
         else
         {
-            ff = hand.transform.localPosition.z - mjOffset.z * tempRand + mjOffset.z / 1.9f;
-            LeanTween.moveLocalZ(hand, ff, timeDis);
+            handXZ = hand.transform.localPosition.z - mjOffset.z * cardSteps + mjOffset.z / 1.9f;
+            LeanTween.moveLocalZ(hand, handXZ, timeDis);
         }
     }
 
