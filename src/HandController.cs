@@ -2483,8 +2483,8 @@ public class HandController : MonoBehaviour
         {
             return;
         }
-        int tempPlayerCount = 0;
-        int tempPC = 0;
+        int handCardsInWeaves = 0;
+        int cardsInWeave = 0;
         foreach (CMD_WeaveItem info in items)
         {
             if (info.cbCenterCard < 1 || info.cbWeaveKind == GameLogic.MaJhongWik.WIK_NULL)	//空数据过滤
@@ -2494,20 +2494,20 @@ public class HandController : MonoBehaviour
 
             if ((info.cbPublicCard < 1) && (info.cbWeaveKind == GameLogic.MaJhongWik.WIK_GANG))   //偷杠
             {
-                tempPlayerCount += 3;
-                tempPC = 4;
+                handCardsInWeaves += 3;
+                cardsInWeave = 4;
                 pengGangKey = GameLogic.EU_EFFECT_ID.FX_GANG_RAIN_ID;
             }
             else if ((info.cbPublicCard > 0) && (info.cbWeaveKind == GameLogic.MaJhongWik.WIK_GANG))    //明面杠
             {
-                tempPlayerCount += 3;
-                tempPC = 4;
+                handCardsInWeaves += 3;
+                cardsInWeave = 4;
                 pengGangKey = GameLogic.EU_EFFECT_ID.FX_GANG_WIND_ID;
             }
             else if (info.cbWeaveKind == GameLogic.MaJhongWik.WIK_PENG)																	//碰
             {
-                tempPlayerCount += 3;
-                tempPC = 3;
+                handCardsInWeaves += 3;
+                cardsInWeave = 3;
                 pengGangKey = GameLogic.EU_EFFECT_ID.FX_PENG_EFCT_ID;
                 if (selfCardsIdKV.ContainsKey(info.cbCenterCard))
                 {
@@ -2519,12 +2519,12 @@ public class HandController : MonoBehaviour
                 }
             }
 
-            UpdatePengHandPosHor(info.cbCenterCard, tempPC);
+            UpdatePengHandPosHor(info.cbCenterCard, cardsInWeave);
             pengGangCardID = info.cbCenterCard;
             loseActionViewID = OpenInterface.SwitchViewChairID(info.wProvideUser);
             GetActionCardPostion(GameLogic.instance.isPengGangCardVertical, info.cbCenterCard);
 
-            for (int i = 0; i < tempPC; i++)
+            for (int i = 0; i < cardsInWeave; i++)
             {
                 GameObject _temp = GameLogic.instance.fourWallMJKV[MaJhongControllers.NextDestoryCardID];
                 _temp.GetComponent<MouseListener>().GroupID = lastCardGroupID;
@@ -2536,10 +2536,10 @@ public class HandController : MonoBehaviour
                 lastCardGroupID++;
             }
 
-            MoveActionCardPostion(tempPC, info.cbCenterCard, loseActionViewID, true);
+            MoveActionCardPostion(cardsInWeave, info.cbCenterCard, loseActionViewID, true);
         }
 
-        int _cardSize = (13 - tempPlayerCount);
+        int _cardSize = (13 - handCardsInWeaves);
         if (isHu)
         {
             loseHuViewID = providerHuView;
