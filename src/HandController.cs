@@ -2635,8 +2635,7 @@ public class HandController : MonoBehaviour
     public void ReConnCreateMJWall()
     {
         Vector3 _newInit = Vector3.zero;
-        Vector3 _newMJPos1 = Vector3.zero;
-        _newMJPos1 = selfWallInitGO.transform.position;
+        Vector3 _newMJPos1 = selfWallInitGO.transform.position;
         if (isOffsetX)
         {
             _newMJPos1.x += selfWallOffset.x;
