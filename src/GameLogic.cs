@@ -441,7 +441,7 @@ public class GameLogic : MonoBehaviour
     {
         for (int i = 0; i < deskPlayerKV.Count; i++)
         {
-            HandController handCTR = mapHandCTR[(int)deskPlayerKV[i].ViewID];
+            HandController handCTR = mapHandCTR[deskPlayerKV[i].ViewID];
             // Deducts the tax from each player's gold, using chairs 0..Count-1 as keys, so the
             // chair IDs must be contiguous from 0.
             deskPlayerKV[i].LGameGold = deskPlayerKV[i].LGameGold - GameTax;
@@ -906,7 +906,7 @@ public class GameLogic : MonoBehaviour
         int wanCount = 0;
         int tiaoCount = 0;
 
-        HandController handCTR = mapHandCTR[(int)selfViewID];
+        HandController handCTR = mapHandCTR[selfViewID];
         foreach (byte item in handCTR.selfList)
         {
             if (item >= 1 && item <= 9)
@@ -944,7 +944,7 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void UpdateCardPosByDQ(byte dq)
     {
-        HandController handCTR = mapHandCTR[(int)selfViewID];
+        HandController handCTR = mapHandCTR[selfViewID];
         handCTR.playerInfo.SelectHuaSe = dq;
         List<GameObject> tempList = new List<GameObject>();
         List<GameObject> cacheDQList = new List<GameObject>();
@@ -1795,7 +1795,7 @@ public class GameLogic : MonoBehaviour
     {
         // The chair offset turns the seat labels so the local player sits at view 2. Offsets of ±1
         // wrap within 0..3, and -2 shifts by two, with 4 and 5 wrapped to 0 and 1.
-        int chairAxis = (int)selfChairID - 2; //得到偏移
+        int chairAxis = selfChairID - 2; //得到偏移
         GameObject diceBase = GameObject.Find("Anchor4DingQue").transform.Find("OffSet").gameObject;
         GameObject dq = UIRoots.GetComponent<SetPanelCtr>().dinQueTop;
         for (int i = 0; i < 4; i++)
@@ -1836,8 +1836,8 @@ public class GameLogic : MonoBehaviour
 
                 string textureName = "wei" + tempPos;
                 textureName.Trim();
-                handNan.selfPointBtn.renderer.material.mainTexture = (Texture)ResLoadController.cardsKV[textureName];
-                handNv.selfPointBtn.renderer.material.mainTexture = (Texture)ResLoadController.cardsKV[textureName];
+                handNan.selfPointBtn.renderer.material.mainTexture = ResLoadController.cardsKV[textureName];
+                handNv.selfPointBtn.renderer.material.mainTexture = ResLoadController.cardsKV[textureName];
             }
             else if (chairAxis == -2)
             {
@@ -1852,8 +1852,8 @@ public class GameLogic : MonoBehaviour
                 }
                 string textureName = "wei" + tempPos;
                 textureName.Trim();
-                handNan.selfPointBtn.renderer.material.mainTexture = (Texture)ResLoadController.cardsKV[textureName];
-                handNv.selfPointBtn.renderer.material.mainTexture = (Texture)ResLoadController.cardsKV[textureName];
+                handNan.selfPointBtn.renderer.material.mainTexture = ResLoadController.cardsKV[textureName];
+                handNv.selfPointBtn.renderer.material.mainTexture = ResLoadController.cardsKV[textureName];
             }
 
             handNan.InitMyUI();
@@ -1934,7 +1934,7 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void CheckClientTing(bool isNewTing)
     {
-        HandController snm = mapHandCTR[(int)selfViewID];
+        HandController snm = mapHandCTR[selfViewID];
         // Checks the hand size before the win test, which needs at most 14 cards.
         if (snm.self13CardInfoKV.Count <= 14)
         {
@@ -2130,7 +2130,7 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void AnalyseTingCard()
     {
-        HandController handCTR = mapHandCTR[(int)selfViewID];
+        HandController handCTR = mapHandCTR[selfViewID];
         huTipItems.Clear();
         byte[] cbCardIndex1 = new byte[27];//当前手牌
 
@@ -2565,7 +2565,7 @@ public class GameLogic : MonoBehaviour
         // nibble is the rank (1..9). Example: 0x12 (18) gives 1 * 9 + 2 - 1 = 10. A value of 0 or
         // any value outside the three suit ranges gives an index outside 0..26, so callers must
         // pass only real card values.
-        return (byte)((((int)cbCardData & 0xf0) >> 4) * 9 + ((int)cbCardData & 0x0f) - 1);
+        return (byte)(((cbCardData & 0xf0) >> 4) * 9 + (cbCardData & 0x0f) - 1);
     }
 
     /// <summary>
@@ -2602,7 +2602,7 @@ public class GameLogic : MonoBehaviour
         {
             if (cbCardIndex[i] > 0)
             {
-                byte tempIndex = (byte)((int)SwitchToCardData(i) & 0XF0);
+                byte tempIndex = (byte)(SwitchToCardData(i) & 0XF0);
                 standards[tempIndex >> 4]++;
                 // Once a suit is seen, the index jumps to the end of that suit's nine indices, so
                 // each suit is counted at most once from the hand. Example: i = 3 becomes 8, and
@@ -2627,18 +2627,18 @@ public class GameLogic : MonoBehaviour
     public bool IsHuaZhu(HandController hct, byte[] cbCardIndex, byte mjData)
     {
         byte[] standards = new byte[] { 0, 0, 0 };
-        byte tempIndex = (byte)(int)(mjData & 0XF0);
+        byte tempIndex = (byte)(mjData & 0XF0);
         standards[tempIndex >> 4]++;
         foreach (byte key in hct.penGangCardList.Keys)
         {
-            tempIndex = (byte)(int)(key & 0XF0);
+            tempIndex = (byte)(key & 0XF0);
             standards[tempIndex >> 4]++;
         }
         for (byte i = 0; i < 27; i++)
         {
             if (cbCardIndex[i] > 0)
             {
-                tempIndex = (byte)((int)SwitchToCardData(i) & 0XF0);
+                tempIndex = (byte)(SwitchToCardData(i) & 0XF0);
                 standards[tempIndex >> 4]++;
                 i = (byte)((i / 9 + 1) * 9 - 1);
             }
