@@ -695,22 +695,22 @@ public class GameLogic : MonoBehaviour
         // Operate codes 8 and 16 are pung and kong, and 64 and 128 also end the player's chance to
         // discard. A code of 0 passes, and the discard prompt is restored only if it is still the
         // player's turn.
-        if (key == 8 || key == 16)
+        if (key == MaJhongWik.WIK_PENG || key == MaJhongWik.WIK_GANG)
         {
             instance.uiTimeSize.SetOutCardBegin(false);
             isAllowMe = false;
         }
-        else if (key == 64 || key == 128)
+        else if (key == EU_ACTION_MASK.ACTION_CHI_HU || key == (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_ZI_MO)
         {
             instance.uiTimeSize.SetOutCardBegin(false);
             isAllowMe = false;
         }
-        else if (key == 0 && isAllowMe && !isWaitPengGang)
+        else if (key == EU_ACTION_MASK.ACTION_NULL && isAllowMe && !isWaitPengGang)
         {
             instance.uiTimeSize.SetOutCardBegin(true);
             isAllowMe = true;
         }
-        if (key != 0)
+        if (key != EU_ACTION_MASK.ACTION_NULL)
         {
             HandController tempHCC = mapHandCTR[selfViewID];
             foreach (GameObject tempGo in tempHCC.self13CardsKV.Values)
@@ -1118,11 +1118,11 @@ public class GameLogic : MonoBehaviour
     private EU_EFFECT_ID CheckPengGang(byte cardID, int winViewID, int loseViewID, byte mask)
     {
         EU_EFFECT_ID tempIndex = EU_EFFECT_ID.FX_EFFECT_NULL;
-        if (mask == 8)//碰
+        if (mask == MaJhongWik.WIK_PENG)//碰
         {
             tempIndex = EU_EFFECT_ID.FX_PENG_EFCT_ID;
         }
-        else if (mask == 16 && winViewID != loseViewID)//杠
+        else if (mask == MaJhongWik.WIK_GANG && winViewID != loseViewID)//杠
         {
             // A kong on another player's discard, or a kong on a card already punged by the same
             // player, plays the wind effect. A kong wholly from the player's own hand plays the
@@ -1130,7 +1130,7 @@ public class GameLogic : MonoBehaviour
             tempIndex = EU_EFFECT_ID.FX_GANG_WIND_ID;
             isDestoryEnd = true;
         }
-        else if (mask == 16 && winViewID == loseViewID)
+        else if (mask == MaJhongWik.WIK_GANG && winViewID == loseViewID)
         {
             tempIndex = EU_EFFECT_ID.FX_GANG_RAIN_ID;
             if (mapHandCTR[winViewID].penGangCardList.ContainsKey(cardID))
@@ -1187,7 +1187,7 @@ public class GameLogic : MonoBehaviour
     public void PlayCardPengGang(CMD_SPARROW.CMD_S_OperateResult cmd, int winViewID, int loseViewID)
     {
         bool isMyWin = winViewID == selfViewID;
-        if (cmd.cbOperateCode == 16 || cmd.cbOperateCode == 8)
+        if (cmd.cbOperateCode == MaJhongWik.WIK_GANG || cmd.cbOperateCode == MaJhongWik.WIK_PENG)
         {
             EU_EFFECT_ID MJGameState = CheckPengGang(cmd.cbOperateCard, winViewID, loseViewID, cmd.cbOperateCode);
             HandController handCTR_win = mapHandCTR[winViewID];
@@ -1234,7 +1234,7 @@ public class GameLogic : MonoBehaviour
         AudioClip cardAudio = ResLoadController.GetCardAudioClip(cmd.cbChiHuCard, handCTR_hu.playerInfo.IsMan, (byte)huKey);
         if (cardAudio)
         {
-            AudioPlayCtr.instance.PlayAudioByClip(cardAudio, 2);//播放
+            AudioPlayCtr.instance.PlayAudioByClip(cardAudio, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Wall);//播放
         }
 
         handCTR_hu.PlayHuACardAnimation(huViewID, loseViewID, cmd.cbChiHuCard, isZimo);
