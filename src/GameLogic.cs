@@ -819,17 +819,17 @@ public class GameLogic : MonoBehaviour
         }
         if (selectMode.Equals(1))
         {
-            returnResult = CheckCard(cardInfo, handCTR.self13CardInfoKV, 1, 9, isTips);
+            returnResult = CheckCard(cardInfo, handCTR.self13CardInfoKV, (byte)EU_SelectModeVal.WanMin, (byte)EU_SelectModeVal.WanMax, isTips);
 
         }
         else if (selectMode.Equals(2))
         {
-            returnResult = CheckCard(cardInfo, handCTR.self13CardInfoKV, 17, 25, isTips);
+            returnResult = CheckCard(cardInfo, handCTR.self13CardInfoKV, (byte)EU_SelectModeVal.TiaoMin, (byte)EU_SelectModeVal.TiaoMax, isTips);
         }
 
         else if (selectMode.Equals(3))
         {
-            returnResult = CheckCard(cardInfo, handCTR.self13CardInfoKV, 33, 41, isTips);
+            returnResult = CheckCard(cardInfo, handCTR.self13CardInfoKV, (byte)EU_SelectModeVal.TongMin, (byte)EU_SelectModeVal.TongMax, isTips);
         }
         return returnResult;
     }
@@ -873,7 +873,7 @@ public class GameLogic : MonoBehaviour
     {
         if (selectMode.Equals(1))
         {
-            if (cardID >= 1 && cardID <= 9)
+            if (cardID >= (int)EU_SelectModeVal.WanMin && cardID <= (int)EU_SelectModeVal.WanMax)
             {
                 cardGO.renderer.material.color = dinQueMat.color;
                 return;
@@ -881,7 +881,7 @@ public class GameLogic : MonoBehaviour
         }
         else if (selectMode.Equals(2))
         {
-            if (cardID >= 17 && cardID <= 25)
+            if (cardID >= (int)EU_SelectModeVal.TiaoMin && cardID <= (int)EU_SelectModeVal.TiaoMax)
             {
                 cardGO.renderer.material.color = dinQueMat.color;
                 return;
@@ -889,7 +889,7 @@ public class GameLogic : MonoBehaviour
         }
         else if (selectMode.Equals(3))
         {
-            if (cardID >= 33 && cardID <= 41)
+            if (cardID >= (int)EU_SelectModeVal.TongMin && cardID <= (int)EU_SelectModeVal.TongMax)
             {
                 cardGO.renderer.material.color = dinQueMat.color;
                 return;
@@ -909,15 +909,15 @@ public class GameLogic : MonoBehaviour
         HandController handCTR = mapHandCTR[selfViewID];
         foreach (byte item in handCTR.selfList)
         {
-            if (item >= 1 && item <= 9)
+            if (item >= (int)EU_SelectModeVal.WanMin && item <= (int)EU_SelectModeVal.WanMax)
             {
                 wanCount++;
             }
-            else if (item >= 17 && item <= 25)
+            else if (item >= (int)EU_SelectModeVal.TiaoMin && item <= (int)EU_SelectModeVal.TiaoMax)
             {
                 tiaoCount++;
             }
-            else if (item >= 33 && item <= 41)
+            else if (item >= (int)EU_SelectModeVal.TongMin && item <= (int)EU_SelectModeVal.TongMax)
             {
                 tongCount++;
             }
@@ -953,7 +953,7 @@ public class GameLogic : MonoBehaviour
             byte cardID = handCTR.self13CardsKV[i].GetComponent<MouseListener>().cardInfo.CardID;
             if (dq.Equals(1))
             {
-                if (cardID >= 1 && cardID <= 9)
+                if (cardID >= (int)EU_SelectModeVal.WanMin && cardID <= (int)EU_SelectModeVal.WanMax)
                 {
                     tempList.Add(handCTR.self13CardsKV[i]);
                     handCTR.self13CardsKV[i].SetActive(false);
@@ -965,7 +965,7 @@ public class GameLogic : MonoBehaviour
             }
             else if (dq.Equals(2))
             {
-                if (cardID >= 17 && cardID <= 25)
+                if (cardID >= (int)EU_SelectModeVal.TiaoMin && cardID <= (int)EU_SelectModeVal.TiaoMax)
                 {
                     tempList.Add(handCTR.self13CardsKV[i]);
                     handCTR.self13CardsKV[i].SetActive(false);
@@ -977,7 +977,7 @@ public class GameLogic : MonoBehaviour
             }
             else if (dq.Equals(3))
             {
-                if (cardID >= 33 && cardID <= 41)
+                if (cardID >= (int)EU_SelectModeVal.TongMin && cardID <= (int)EU_SelectModeVal.TongMax)
                 {
                     tempList.Add(handCTR.self13CardsKV[i]);
                     handCTR.self13CardsKV[i].SetActive(false);
@@ -1893,15 +1893,15 @@ public class GameLogic : MonoBehaviour
     /// <param name="cardID">Card I.D.</param>
     public bool CheckCardValue(byte cardID)
     {
-        if (cardID >= 1 && cardID <= 9)
+        if (cardID >= (int)EU_SelectModeVal.WanMin && cardID <= (int)EU_SelectModeVal.WanMax)
         {
             return true;
         }
-        if (cardID >= 17 && cardID <= 25)
+        if (cardID >= (int)EU_SelectModeVal.TiaoMin && cardID <= (int)EU_SelectModeVal.TiaoMax)
         {
             return true;
         }
-        if (cardID >= 33 && cardID <= 41)
+        if (cardID >= (int)EU_SelectModeVal.TongMin && cardID <= (int)EU_SelectModeVal.TongMax)
         {
             return true;
         }
