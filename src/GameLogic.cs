@@ -2346,8 +2346,7 @@ public class GameLogic : MonoBehaviour
         // four. If they do not, the hand cannot be analysed and null is returned.
         if (lessKind + hct.GetPengGangCount() != 4)
         {
-            string log = ">>>>Group count error........." + lessKind + " Group  " + hct.penGangCardList.Count;
-            Debug.LogError(log);
+            Debug.LogError(">>>>Group count error........." + lessKind + " Group  " + hct.penGangCardList.Count);
             return null;
         }
         // With no concealed meld left, only a pair remains. The four exposed melds and the first
@@ -2356,8 +2355,7 @@ public class GameLogic : MonoBehaviour
         {
             if (cbCardCount != 2 || hct.penGangCardList.Count != 4)
             {
-                string log = ">>>>Dan  diao  jiang ........." + cbCardCount + " Group ： " + hct.penGangCardList.Count;
-                Debug.LogError(log);
+                Debug.LogError(">>>>Dan  diao  jiang ........." + cbCardCount + " Group ： " + hct.penGangCardList.Count);
                 return null;
             }
             for (byte i = 0; i < 27; i++)
