@@ -1934,23 +1934,23 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void CheckClientTing(bool isNewTing)
     {
-        HandController snm = mapHandCTR[selfViewID];
+        HandController handCTR = mapHandCTR[selfViewID];
         // Checks the hand size before the win test, which needs at most 14 cards.
-        if (snm.self13CardInfoKV.Count <= 14)
+        if (handCTR.self13CardInfoKV.Count <= 14)
         {
-            int pengGangCount = snm.penGangCardList.Count;
-            int tempAllSize = snm.self13CardInfoKV.Count;
+            int pengGangCount = handCTR.penGangCardList.Count;
+            int tempAllSize = handCTR.self13CardInfoKV.Count;
             //花猪检测
-            bool isYesOrNo = false;
+            bool hasDingQueCard = false;
             SortedDictionary<byte, int> cardData = new SortedDictionary<byte, int>(); //牌id 牌量
-            foreach (CardInfo cds in snm.self13CardInfoKV.Values)
+            foreach (CardInfo cds in handCTR.self13CardInfoKV.Values)
             {
                 // A card whose suit matches the missing suit makes the hand ineligible, so the
-                // check returns at once. The return happens before isYesOrNo is read.
+                // check returns at once. The return happens before hasDingQueCard is read.
                 if ((cds.CardID & 0XF0) >> 4 == selectMode - 1)
                 {
                     Debug.LogError("HuaZhu!!!>>>>>>>>>Return" + cds.CardID);
-                    isYesOrNo = true;
+                    hasDingQueCard = true;
                     return;
                 }
                 if (cardData.ContainsKey(cds.CardID))
@@ -1962,7 +1962,7 @@ public class GameLogic : MonoBehaviour
                     cardData.Add(cds.CardID, 1);
                 }
             }
-            if (isYesOrNo)
+            if (hasDingQueCard)
             {
                 return;
             }
@@ -2001,7 +2001,7 @@ public class GameLogic : MonoBehaviour
                 int lessKind = (tempAllSize + 1 - 2) / 3;//排除将则有3组牌
                 if (lessKind + pengGangCount != 4 || tempAllSize > 14)
                 {
-                    Debug.LogError("Card Size Error!!!" + snm.playerInfo.UserName + ">>lessKind:" + lessKind + ">>action:" + pengGangCount + ">>cardCount::" + tempAllSize);
+                    Debug.LogError("Card Size Error!!!" + handCTR.playerInfo.UserName + ">>lessKind:" + lessKind + ">>action:" + pengGangCount + ">>cardCount::" + tempAllSize);
                     return;
                 }
                 bool isHu = TestHuCard(oldCardData, lessKind);
@@ -2013,7 +2013,7 @@ public class GameLogic : MonoBehaviour
         }
         else
         {
-            Debug.LogError("Client Cards Error!!!" + snm.playerInfo.UserName);
+            Debug.LogError("Client Cards Error!!!" + handCTR.playerInfo.UserName);
         }
     }
 
@@ -2134,15 +2134,15 @@ public class GameLogic : MonoBehaviour
         huTipItems.Clear();
         byte[] cbCardIndex1 = new byte[27];//当前手牌
 
-        int audioBegin = 0;
+        int dingQueCount = 0;
         foreach (CardInfo item in handCTR.self13CardInfoKV.Values)
         {
             // Stops the analysis when a second missing-suit card is found. One missing-suit card
             // is still allowed into the counts.
             if ((item.CardID & 0XF0) >> 4 == selectMode - 1)
             {
-                audioBegin++;
-                if (audioBegin > 1)
+                dingQueCount++;
+                if (dingQueCount > 1)
                 {
                     return;
                 }
@@ -2437,12 +2437,12 @@ public class GameLogic : MonoBehaviour
         // one pair is left over, the combination is a win.
         if (kindItemArray.Count >= lessKind)
         {
-            // arral holds candidate indices in strictly increasing order, so each combination is
+            // kindIndexes holds candidate indices in strictly increasing order, so each combination is
             // visited once. It has four slots because lessKind is at most 4.
-            byte[] arral = new byte[4];
-            for (byte i = 0; i < arral.Length; i++)
+            byte[] kindIndexes = new byte[4];
+            for (byte i = 0; i < kindIndexes.Length; i++)
             {
-                arral[i] = i;
+                kindIndexes[i] = i;
             }
 
             TagKindItem[] pKindItem = new TagKindItem[4];
@@ -2453,7 +2453,7 @@ public class GameLogic : MonoBehaviour
                 System.Array.Copy(cbCardIndex, cbCardIndexTemp, cbCardIndexTemp.Length);
                 for (byte i = 0; i < lessKind; i++)
                 {
-                    pKindItem[i] = kindItemArray[arral[i]];
+                    pKindItem[i] = kindItemArray[kindIndexes[i]];
                 }
                 bool isGoon = true;
                 //对组牌的判断检测
@@ -2507,20 +2507,20 @@ public class GameLogic : MonoBehaviour
                     }
                 }
                 //修改最底层进位
-                if (arral[lessKind - 1] == kindItemArray.Count - 1)
+                if (kindIndexes[lessKind - 1] == kindItemArray.Count - 1)
                 {
                     //向前进1位
                     int i = lessKind - 1;
                     for (; i > 0; i--)
                     {
-                        if (arral[i - 1] + 1 != arral[i])
+                        if (kindIndexes[i - 1] + 1 != kindIndexes[i])
                         {
-                            byte newIndex = arral[i - 1];
+                            byte newIndex = kindIndexes[i - 1];
                             for (int j = (i - 1); j < lessKind; j++)
                             {
-                                // Example: with lessKind 3 and arral {0,2,4} over 5 candidates,
-                                // the loop finds slot 1 can advance and sets arral to {0,3,4}.
-                                arral[j] = (byte)(newIndex + j - i + 2);
+                                // Example: with lessKind 3 and kindIndexes {0,2,4} over 5 candidates,
+                                // the loop finds slot 1 can advance and sets kindIndexes to {0,3,4}.
+                                kindIndexes[j] = (byte)(newIndex + j - i + 2);
                             }
                             break;
                         }
@@ -2532,7 +2532,7 @@ public class GameLogic : MonoBehaviour
                 }
                 else
                 {
-                    arral[lessKind - 1]++;
+                    kindIndexes[lessKind - 1]++;
                 }
             }
         }
@@ -2590,27 +2590,27 @@ public class GameLogic : MonoBehaviour
     {
         // Counts how many suits appear, one tally per suit, across exposed melds and the concealed
         // hand. It returns true only when all three suits are present.
-        byte[] standards = new byte[] { 0, 0, 0 };
+        byte[] suitCounts = new byte[] { 0, 0, 0 };
         foreach (byte key in hct.penGangCardList.Keys)
         {
             byte tempIndex = (byte)(key & 0XF0);
-            standards[tempIndex >> 4]++;
+            suitCounts[tempIndex >> 4]++;
         }
         for (byte i = 0; i < 27; i++)
         {
             if (cbCardIndex[i] > 0)
             {
                 byte tempIndex = (byte)(SwitchToCardData(i) & 0XF0);
-                standards[tempIndex >> 4]++;
+                suitCounts[tempIndex >> 4]++;
                 // Once a suit is seen, the index jumps to the end of that suit's nine indices, so
                 // each suit is counted at most once from the hand. Example: i = 3 becomes 8, and
                 // the loop's i++ then moves to 9.
                 i = (byte)((i / 9 + 1) * 9 - 1);//跳到下一个花色
             }
         }
-        for (byte i = 0; i < standards.Length; i++)
+        for (byte i = 0; i < suitCounts.Length; i++)
         {
-            if (standards[i] == 0)
+            if (suitCounts[i] == 0)
             {
                 return false;
             }
@@ -2624,26 +2624,26 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public bool IsHuaZhu(HandController hct, byte[] cbCardIndex, byte mjData)
     {
-        byte[] standards = new byte[] { 0, 0, 0 };
+        byte[] suitCounts = new byte[] { 0, 0, 0 };
         byte tempIndex = (byte)(mjData & 0XF0);
-        standards[tempIndex >> 4]++;
+        suitCounts[tempIndex >> 4]++;
         foreach (byte key in hct.penGangCardList.Keys)
         {
             tempIndex = (byte)(key & 0XF0);
-            standards[tempIndex >> 4]++;
+            suitCounts[tempIndex >> 4]++;
         }
         for (byte i = 0; i < 27; i++)
         {
             if (cbCardIndex[i] > 0)
             {
                 tempIndex = (byte)(SwitchToCardData(i) & 0XF0);
-                standards[tempIndex >> 4]++;
+                suitCounts[tempIndex >> 4]++;
                 i = (byte)((i / 9 + 1) * 9 - 1);
             }
         }
-        for (byte i = 0; i < standards.Length; i++)
+        for (byte i = 0; i < suitCounts.Length; i++)
         {
-            if (standards[i] == 0)
+            if (suitCounts[i] == 0)
             {
                 return false;
             }
