@@ -502,18 +502,18 @@ public class GameLogic : MonoBehaviour
 
         if (userinfo.cbGender == 1)
         {
-            foreach (GameObject fourTable in HandsNan)
+            foreach (GameObject nanHand in HandsNan)
             {
-                if ((int)fourTable.GetComponent<HandController>().roomPos == pl.ViewID)
+                if ((int)nanHand.GetComponent<HandController>().roomPos == pl.ViewID)
                 {
-                    fourTable.GetComponent<HandController>().playerInfo = pl;
+                    nanHand.GetComponent<HandController>().playerInfo = pl;
                     if (mapHandCTR.ContainsKey(pl.ViewID))
                     {
                         Debug.LogError("Error>>>>>mapHandCTRKey Error:" + pl.UserID, this.gameObject);
                     }
                     else
                     {
-                        mapHandCTR.Add(pl.ViewID, fourTable.GetComponent<HandController>());
+                        mapHandCTR.Add(pl.ViewID, nanHand.GetComponent<HandController>());
                         Debug.LogError("Man:" + pl.UserName);
                         break;
                     }
@@ -522,18 +522,18 @@ public class GameLogic : MonoBehaviour
         }
         else if (userinfo.cbGender == 2)
         {
-            foreach (GameObject fourTable in HandsNv)
+            foreach (GameObject nvHand in HandsNv)
             {
-                if ((int)fourTable.GetComponent<HandController>().roomPos == pl.ViewID)
+                if ((int)nvHand.GetComponent<HandController>().roomPos == pl.ViewID)
                 {
-                    fourTable.GetComponent<HandController>().playerInfo = pl;
+                    nvHand.GetComponent<HandController>().playerInfo = pl;
                     if (mapHandCTR.ContainsKey(pl.ViewID))
                     {
                         Debug.LogError("Error>>>>>mapHandCTRKey Error:" + pl.UserID, this.gameObject);
                     }
                     else
                     {
-                        mapHandCTR.Add(pl.ViewID, fourTable.GetComponent<HandController>());
+                        mapHandCTR.Add(pl.ViewID, nvHand.GetComponent<HandController>());
                         Debug.LogError("Woman:" + pl.UserName);
                         break;
                     }
@@ -1172,10 +1172,10 @@ public class GameLogic : MonoBehaviour
     {
         HandController handCTR = mapHandCTR[loseView];
         GameObject qanIcon = FxGetByID(EU_EFFECT_ID.FX_QUAN_CARD);
-        GameObject em = handCTR.GetActionCardGO(loseCard);
-        if (em && qanIcon)
+        GameObject actionCard = handCTR.GetActionCardGO(loseCard);
+        if (actionCard && qanIcon)
         {
-            qanIcon.transform.parent = em.transform;
+            qanIcon.transform.parent = actionCard.transform;
             qanIcon.transform.localPosition = new Vector3(0, 0.06f, 0);
             qanIcon.SetActive(true);
         }
@@ -1189,9 +1189,9 @@ public class GameLogic : MonoBehaviour
         bool isMyWin = winViewID == selfViewID;
         if (cmd.cbOperateCode == MaJhongWik.WIK_GANG || cmd.cbOperateCode == MaJhongWik.WIK_PENG)
         {
-            EU_EFFECT_ID MJGameState = CheckPengGang(cmd.cbOperateCard, winViewID, loseViewID, cmd.cbOperateCode);
+            EU_EFFECT_ID effectID = CheckPengGang(cmd.cbOperateCard, winViewID, loseViewID, cmd.cbOperateCode);
             HandController handCTR_win = mapHandCTR[winViewID];
-            handCTR_win.PlayPengGangAnimation(cmd.cbOperateCard, cmd.cbOperateCode, loseViewID, MJGameState);//执行碰杠
+            handCTR_win.PlayPengGangAnimation(cmd.cbOperateCard, cmd.cbOperateCode, loseViewID, effectID);//执行碰杠
             handCTR_win.TweenBlueLight(true);
             if (loseViewID != winViewID)
             {
@@ -1203,11 +1203,11 @@ public class GameLogic : MonoBehaviour
                 }
             }
 
-            if (winViewID == loseViewID && MJGameState == EU_EFFECT_ID.FX_GANG_RAIN_ID)
+            if (winViewID == loseViewID && effectID == EU_EFFECT_ID.FX_GANG_RAIN_ID)
             {
                 FxGetByID(EU_EFFECT_ID.FX_GANG_RAIN_ID).SetActive(true);
             }
-            else if (MJGameState == EU_EFFECT_ID.FX_GANG_WIND_ID)
+            else if (effectID == EU_EFFECT_ID.FX_GANG_WIND_ID)
             {
                 FxGetByID(EU_EFFECT_ID.FX_GANG_WIND_ID).SetActive(true);
             }
@@ -1796,7 +1796,7 @@ public class GameLogic : MonoBehaviour
         // The chair offset turns the seat labels so the local player sits at view 2. Offsets of ±1
         // wrap within 0..3, and -2 shifts by two, with 4 and 5 wrapped to 0 and 1.
         int chairAxis = selfChairID - 2; //得到偏移
-        GameObject diceBase = GameObject.Find("Anchor4DingQue").transform.Find("OffSet").gameObject;
+        GameObject dingQueBase = GameObject.Find("Anchor4DingQue").transform.Find("OffSet").gameObject;
         GameObject dq = UIRoots.GetComponent<SetPanelCtr>().dinQueTop;
         for (int i = 0; i < 4; i++)
         {
@@ -1818,7 +1818,7 @@ public class GameLogic : MonoBehaviour
             }
             string btnName = "pos" + (int)handNv.roomPos;
             handNv.selfPointBtn = handNan.selfPointBtn = playerPosBtn.transform.FindChild(btnName.Trim()).gameObject;
-            handNv.DingQue = handNan.DingQue = diceBase.transform.FindChild(btnName.Trim()).gameObject;
+            handNv.DingQue = handNan.DingQue = dingQueBase.transform.FindChild(btnName.Trim()).gameObject;
             handNan.DingQueTip = handNv.DingQueTip = dq.transform.FindChild(btnName.Trim()).gameObject;
 
             if (chairAxis == 1 || chairAxis == -1)
