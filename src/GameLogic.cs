@@ -2257,8 +2257,8 @@ public class GameLogic : MonoBehaviour
             {
                 continue;    //0数目量的牌不考虑
             }
-            // Removes one tile to try it as the discard. Line 2157 restores it, so cbCardIndex1 is
-            // unchanged after each pass.
+            // Removes one tile to try it as the discard. The increment after the inner loop
+            // restores it, so cbCardIndex1 is unchanged after each pass.
             cbCardIndex1[i]--;//打出1张
             byte tempTargetValue = SwitchToCardData((byte)i);
             bool isNotNull = false;
