@@ -680,70 +680,70 @@ public class OpenInterface : MonoBehaviour
         {
             switch (cmd.wSubCmdID)
             {
-                case (int)GameCMD.SUB_S_GAME_START:
+                case GameCMD.SUB_S_GAME_START:
                     {
                         CMD_SPARROW.CMD_S_GameStart startInfo = (CMD_SPARROW.CMD_S_GameStart)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_GameStart));
                         DeskReadyDo(startInfo);
                         CheckFlashWindow();
                         return true;
                     }
-                case (int)GameCMD.SUB_S_OUT_CARD:
+                case GameCMD.SUB_S_OUT_CARD:
                     {
                         CMD_SPARROW.CMD_S_OutCard outCard = (CMD_SPARROW.CMD_S_OutCard)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_OutCard));
                         PlayerOutCardDo(outCard);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_SEND_CARD:
+                case GameCMD.SUB_S_SEND_CARD:
                     {
                         CMD_SPARROW.CMD_S_SendCard cardinfo = (CMD_SPARROW.CMD_S_SendCard)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_SendCard));
                         SysSendACard(cardinfo);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_OPERATE_NOTIFY:
+                case GameCMD.SUB_S_OPERATE_NOTIFY:
                     {
                         CMD_SPARROW.CMD_S_OperateNotify notify = (CMD_SPARROW.CMD_S_OperateNotify)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_OperateNotify));
                         SysTipOperateNotify(notify);
                         CheckFlashWindow();
                         return true;
                     }
-                case (int)GameCMD.SUB_S_OPERATE_RESULT:
+                case GameCMD.SUB_S_OPERATE_RESULT:
                     {
                         CMD_SPARROW.CMD_S_OperateResult result = (CMD_SPARROW.CMD_S_OperateResult)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_OperateResult));
                         SysTipOtherOperate(result);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_GAME_END:
+                case GameCMD.SUB_S_GAME_END:
                     {
                         CMD_SPARROW.CMD_S_GameEnd gameEnd = (CMD_SPARROW.CMD_S_GameEnd)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_GameEnd));
                         SysSendGameOver(gameEnd);
                         CheckFlashWindow();
                         return true;
                     }
-                case (int)GameCMD.SUB_S_TRUSTEE://托管
+                case GameCMD.SUB_S_TRUSTEE://托管
                     {
                         CMD_SPARROW.CMD_S_Trustee trustee = (CMD_SPARROW.CMD_S_Trustee)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_Trustee));
                         SysSendDeposit(trustee);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_CHI_HU:
+                case GameCMD.SUB_S_CHI_HU:
                     {
                         CMD_SPARROW.CMD_S_ChiHu chihu = (CMD_SPARROW.CMD_S_ChiHu)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_ChiHu));
                         SysSendPlayerHu(chihu);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_GANG_SCORE:
+                case GameCMD.SUB_S_GANG_SCORE:
                     {
                         CMD_SPARROW.CMD_S_GangScore score = (CMD_SPARROW.CMD_S_GangScore)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_GangScore));
                         SysSendGangFen(score);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_OPERATE_TIPS:
+                case GameCMD.SUB_S_OPERATE_TIPS:
                     {
                         CMD_SPARROW.CMD_S_OperateTips tip = (CMD_SPARROW.CMD_S_OperateTips)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_OperateTips));
                         SysTipAction(tip);
                         return true;
                     }
-                case (int)GameCMD.SUB_S_CHOOSEMASK:
+                case GameCMD.SUB_S_CHOOSEMASK:
                     {
                         CMD_SPARROW.CMD_S_ChooseMask mask = (CMD_SPARROW.CMD_S_ChooseMask)Marshal.PtrToStructure(point, typeof(CMD_SPARROW.CMD_S_ChooseMask));
                         SysSendFourSelectDo(mask);
@@ -751,11 +751,11 @@ public class OpenInterface : MonoBehaviour
                     }
                 // The forced-leave and forced-return sub-commands are acknowledged as handled but
                 // cause no client action.
-                case (int)GameCMD.SUB_FORCE_USER_LEAVE://强链用户离开
+                case GameCMD.SUB_FORCE_USER_LEAVE://强链用户离开
                     {
                         return true;
                     }
-                case (int)GameCMD.SUB_FORCE_BACK_GAME_ID://强连进入房间
+                case GameCMD.SUB_FORCE_BACK_GAME_ID://强连进入房间
                     {
                         return true;
                     }
