@@ -288,8 +288,8 @@ public class OpenInterface : MonoBehaviour
                 readyInit.transform.FindChild("link3").GetComponent<UISprite>().color = Color.white;
                 next++;
                 next = (next > 3) ? 1 : next;
-                string ser = "link" + next;
-                readyInit.transform.FindChild(ser).GetComponent<UISprite>().color = Color.red;
+                string linkName = "link" + next;
+                readyInit.transform.FindChild(linkName).GetComponent<UISprite>().color = Color.red;
             }
         }
 
@@ -332,8 +332,8 @@ public class OpenInterface : MonoBehaviour
             }
             else
             {
-                string[] arra = System.Environment.GetCommandLineArgs();
-                IntPtr keyValPoint = mallocIntptrByStr(arra[2].Trim());
+                string[] args = System.Environment.GetCommandLineArgs();
+                IntPtr keyValPoint = mallocIntptrByStr(args[2].Trim());
                 bool isOk = InitClientKernel(keyValPoint);
                 Marshal.FreeHGlobal(keyValPoint);
             }
@@ -646,8 +646,8 @@ public class OpenInterface : MonoBehaviour
     /// </summary>
     public static CMD_SPARROW.TagUserData GetUserInfoByChairID(UInt16 wChairID)
     {
-        IntPtr pMe = OpenInterface.GetUserInfoDo(wChairID);
-        CMD_SPARROW.TagUserData UserData = (CMD_SPARROW.TagUserData)Marshal.PtrToStructure(pMe, typeof(CMD_SPARROW.TagUserData));
+        IntPtr pUserInfo = OpenInterface.GetUserInfoDo(wChairID);
+        CMD_SPARROW.TagUserData UserData = (CMD_SPARROW.TagUserData)Marshal.PtrToStructure(pUserInfo, typeof(CMD_SPARROW.TagUserData));
         return UserData;
     }
     
@@ -1156,10 +1156,10 @@ public class OpenInterface : MonoBehaviour
             int viewID = OpenInterface.SwitchViewChairID((ushort)i);
             HandController hander = GameLogic.mapHandCTR[viewID];
             hander.playerInfo.SelectHuaSe = mask.cbChooseMask[i];
-            string sate = "DingQue" + mask.cbChooseMask[i];
-            hander.DingQue.GetComponent<UISprite>().spriteName = sate;
+            string spriteName = "DingQue" + mask.cbChooseMask[i];
+            hander.DingQue.GetComponent<UISprite>().spriteName = spriteName;
             hander.DingQue.SetActive(true);
-            hander.DingQueTip.GetComponent<UISprite>().spriteName = sate;
+            hander.DingQueTip.GetComponent<UISprite>().spriteName = spriteName;
             hander.DingQueTip.SetActive(true);
             if (GameLogic.selfChairID == i)
             {
@@ -1240,17 +1240,17 @@ public class OpenInterface : MonoBehaviour
         if (obj != null)
         {
             //需要释放内存  一块封包内存
-            Int32 lGHsize = Marshal.SizeOf(obj); //获得结构体的大小
+            Int32 dataSize = Marshal.SizeOf(obj); //获得结构体的大小
             // A non-null obj must be a marshalable struct or a formatted class. The unmanaged copy
             // lives only for the SendData call.
-            IntPtr pGameStart = Marshal.AllocHGlobal(lGHsize); //分配非托管内存
+            IntPtr pData = Marshal.AllocHGlobal(dataSize); //分配非托管内存
             // Passing true makes StructureToPtr release any prior contents at the target first, on
             // a block fresh from AllocHGlobal.
-            Marshal.StructureToPtr(obj, pGameStart, true); //拷贝到非托管内存
+            Marshal.StructureToPtr(obj, pData, true); //拷贝到非托管内存
 
-            bool ret = OpenInterface.SendData(wSubCmdID, pGameStart, (UInt16)lGHsize);
+            bool ret = OpenInterface.SendData(wSubCmdID, pData, (UInt16)dataSize);
             //释放非托管数据
-            Marshal.FreeHGlobal(pGameStart);
+            Marshal.FreeHGlobal(pData);
 
             return ret;
         }
@@ -1280,13 +1280,13 @@ public class OpenInterface : MonoBehaviour
         Mask.cbChooseMask = maskID;
         Mask.wChooseUser = GameLogic.selfChairID;
         //需要释放内存  一块封包内存
-        IntPtr pGameStart = Marshal.AllocHGlobal(Marshal.SizeOf(Mask)); //分配非托管内存
-        Marshal.StructureToPtr(Mask, pGameStart, true); //拷贝到非托管内存
+        IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(Mask)); //分配非托管内存
+        Marshal.StructureToPtr(Mask, pData, true); //拷贝到非托管内存
         // The send result is not checked, so the local state keeps the choice even if sending
         // fails.
-        OpenInterface.SendData((UInt16)CMD_SPARROW.EU_USER_SUB.SUB_C_DINGQUE, pGameStart, (UInt16)Marshal.SizeOf(Mask));
+        OpenInterface.SendData((UInt16)CMD_SPARROW.EU_USER_SUB.SUB_C_DINGQUE, pData, (UInt16)Marshal.SizeOf(Mask));
         //释放非托管数据
-        Marshal.FreeHGlobal(pGameStart);
+        Marshal.FreeHGlobal(pData);
 
         // SelectHuaSe is updated before UpdateMyCardsPos, so the re-layout groups cards by the new
         // suit.
