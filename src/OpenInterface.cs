@@ -327,14 +327,14 @@ public class OpenInterface : MonoBehaviour
                 // The key is passed as a null-terminated ASCII buffer, which is freed right after
                 // the call returns.
                 IntPtr keyValPoint = mallocIntptrByStr(PlayerPrefs.GetString("KeyValue").Trim());
-                bool isOk = InitClientKernel(keyValPoint);
+                InitClientKernel(keyValPoint);
                 Marshal.FreeHGlobal(keyValPoint);
             }
             else
             {
                 string[] args = System.Environment.GetCommandLineArgs();
                 IntPtr keyValPoint = mallocIntptrByStr(args[2].Trim());
-                bool isOk = InitClientKernel(keyValPoint);
+                InitClientKernel(keyValPoint);
                 Marshal.FreeHGlobal(keyValPoint);
             }
 
@@ -647,8 +647,7 @@ public class OpenInterface : MonoBehaviour
     public static CMD_SPARROW.TagUserData GetUserInfoByChairID(UInt16 wChairID)
     {
         IntPtr pUserInfo = OpenInterface.GetUserInfoDo(wChairID);
-        CMD_SPARROW.TagUserData UserData = (CMD_SPARROW.TagUserData)Marshal.PtrToStructure(pUserInfo, typeof(CMD_SPARROW.TagUserData));
-        return UserData;
+        return (CMD_SPARROW.TagUserData)Marshal.PtrToStructure(pUserInfo, typeof(CMD_SPARROW.TagUserData));
     }
     
     //收到游戏消息
@@ -660,8 +659,7 @@ public class OpenInterface : MonoBehaviour
         // the copy.
         if (isLockReConn) {
             //缓存网络消息
-            CMD_SPARROW.ServerSendCMD nsCMD;
-            nsCMD = new CMD_SPARROW.ServerSendCMD();
+            CMD_SPARROW.ServerSendCMD nsCMD = new CMD_SPARROW.ServerSendCMD();
             nsCMD.cm = cmd;
             byte[] data = new byte[wDataSize];
             Marshal.Copy(point, data, 0, wDataSize);
@@ -1275,8 +1273,7 @@ public class OpenInterface : MonoBehaviour
             byte cardData = one.GetComponent<MouseListener>().cardInfo.CardID;
             GameLogic.instance.CheckCardToAlpha(cardData, one);
         }
-        CMD_SPARROW.CMD_C_ChooseMask Mask;
-        Mask = new CMD_SPARROW.CMD_C_ChooseMask();
+        CMD_SPARROW.CMD_C_ChooseMask Mask = new CMD_SPARROW.CMD_C_ChooseMask();
         Mask.cbChooseMask = maskID;
         Mask.wChooseUser = GameLogic.selfChairID;
         //需要释放内存  一块封包内存
