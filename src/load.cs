@@ -217,12 +217,12 @@ public class Test : MonoBehaviour
 
         if (GUILayout.Button("SetCamera"))
         {
-            Vector3 omj = camera.transform.localEulerAngles;
+            Vector3 angles = camera.transform.localEulerAngles;
             // float.Parse throws on empty or malformed text, so one bad field aborts the rest of
             // this button's handler. The fields use "." whatever the system's culture.
             camera.transform.localPosition = new Vector3(float.Parse(cameraX, CultureInfo.InvariantCulture), float.Parse(cameraY, CultureInfo.InvariantCulture), float.Parse(cameraZ, CultureInfo.InvariantCulture));
-            omj.x = float.Parse(cameraRx, CultureInfo.InvariantCulture);
-            camera.transform.localEulerAngles = omj;
+            angles.x = float.Parse(cameraRx, CultureInfo.InvariantCulture);
+            camera.transform.localEulerAngles = angles;
 
             camera.orthographicSize = float.Parse(camera13Size, CultureInfo.InvariantCulture);
         }
