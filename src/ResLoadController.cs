@@ -112,13 +112,13 @@ public class ResLoadController : MonoBehaviour {
     public void UpdateSet(string k,string v)
     {
         userConfig[k] = v;
-        string sta = string.Empty;
+        string data = string.Empty;
         foreach (DictionaryEntry de in userConfig)
         {
-            sta += de.Key.ToString()+"=";
-            sta += de.Value.ToString().Trim()+"/";
+            data += de.Key.ToString()+"=";
+            data += de.Value.ToString().Trim()+"/";
         }
-        WriteData(sta);
+        WriteData(data);
     }
 
     //写数据
@@ -129,9 +129,9 @@ public class ResLoadController : MonoBehaviour {
         // only affects char reads, which are not used.
         byte[] bytes = System.Text.Encoding.Default.GetBytes(str);
         FileStream fs = new FileStream(ucfg, FileMode.Create, FileAccess.Write);
-        BinaryWriter br = new BinaryWriter(fs, System.Text.Encoding.Default);
-        br.Write(bytes);
-        br.Close();
+        BinaryWriter bw = new BinaryWriter(fs, System.Text.Encoding.Default);
+        bw.Write(bytes);
+        bw.Close();
         fs.Close();
     }
 
@@ -665,12 +665,12 @@ public class ResLoadController : MonoBehaviour {
                     }
                     for (int i = 0; i < 4; i++)
                     {
-                        string WSName = ("ZJ_2_" + i).Trim();
-                        if (acr.assetBundle.Contains(WSName))
+                        string zjName = ("ZJ_2_" + i).Trim();
+                        if (acr.assetBundle.Contains(zjName))
                         {
-                            Material mat = Instantiate(acr.assetBundle.Load(WSName)) as Material;
-                            mat.name = WSName;
-                            propsKV.Add(WSName, mat);
+                            Material mat = Instantiate(acr.assetBundle.Load(zjName)) as Material;
+                            mat.name = zjName;
+                            propsKV.Add(zjName, mat);
                         }
                     }
                     for (int i = 0; i < 2; i++)
@@ -751,13 +751,13 @@ public class ResLoadController : MonoBehaviour {
                 }
                 else if (type == 6&&obj != null)//Men Voice Audioclip
                 {
-                    AudioClip aum = obj as AudioClip;
-                    manKV.Add(aum.name.Trim(), aum);
+                    AudioClip manClip = obj as AudioClip;
+                    manKV.Add(manClip.name.Trim(), manClip);
                 }
                 else if (type == 7&&obj != null)//Women Voice Audioclip
                 {
-                    AudioClip auw = obj as AudioClip;
-                    womanKV.Add(auw.name.Trim(), auw);
+                    AudioClip womanClip = obj as AudioClip;
+                    womanKV.Add(womanClip.name.Trim(), womanClip);
                 }
                 
             }
