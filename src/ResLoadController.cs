@@ -240,16 +240,16 @@ public class ResLoadController : MonoBehaviour {
                     // clip is returned.
                     switch (maskKey)
                     {
-                        case 8:
+                        case (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_PENG:
                             key = "peng1";
                             break;
-                        case 16:
+                        case (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_GANG:
                             key = "gang";
                             break;
-                        case 64:
+                        case (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_CHI_HU:
                             key = "hu";
                             break;
-                        case 128:
+                        case (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_ZI_MO:
                             key = "ziMo";
                             break;
                     }
