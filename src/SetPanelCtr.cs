@@ -19,8 +19,7 @@ public class SetPanelCtr : MonoBehaviour
         /// <summary>
         /// Values are implicit and sequential from 0, and ButtonHoverToDo and ButtonClickToDo
         /// compare UIButtonSoundMJ.Key against these ints, so inserting or reordering a member
-        /// changes every button's meaning, including the literal keys 10, 11, 12 and 25 tested in
-        /// ButtonHoverToDo.
+        /// changes every button's meaning.
         /// </summary>
         BTN_NO_CMD = 0,
         BTN_CUT_SCRENE,//截屏
@@ -380,7 +379,7 @@ public class SetPanelCtr : MonoBehaviour
                 // Keys 10, 11, 12 and 25 are BTN_UP_DESKUI, BTN_UP_CARD_BG, BTN_ON_AUTO and
                 // BTN_CARD_TYPE. These pin X to the first hover point minus 40 px; all other keys
                 // pin Y to the first hover point minus 35 px.
-                if (key == 11 || key == 10 || key == 12 || key == 25)
+                if (key == (int)EU_BTN_KEY.BTN_UP_CARD_BG || key == (int)EU_BTN_KEY.BTN_UP_DESKUI || key == (int)EU_BTN_KEY.BTN_ON_AUTO || key == (int)EU_BTN_KEY.BTN_CARD_TYPE)
                 {//牌面和牌飘背景
                     // A zero coordinate means not yet captured, so the first hovered button in
                     // each group fixes the tooltip line for its whole group.
