@@ -167,7 +167,7 @@ public class MaJhongControllers : MonoBehaviour
     public void GameReadyStart()
     {
         AudioPlayCtr.instance.StopBgmAudio();
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Bgm_GameStart1, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Bgm_GameStart1, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
         StartCoroutine(waitToPlayBgm(3.5f));
         showCalculate.Show4PInfo(true);
         StartCoroutine(PushMaJhongDeskDown());
@@ -207,7 +207,7 @@ public class MaJhongControllers : MonoBehaviour
         LeanTween.move(eastPoint, eastPointPos, 0.2f);
         LeanTween.move(westPoint, westPointPos, 0.2f);
         LeanTween.move(southPoint, southPointPos, 0.2f);
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Ready02, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Ready02, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
         // The points are reparented under wallBar after their tweens start, so they rise with the
         // wall in PushMaJhongDeskUp.
         southPoint.transform.parent = wallBar.transform;
@@ -336,7 +336,7 @@ public class MaJhongControllers : MonoBehaviour
     {
         yield return new WaitForSeconds(3);
         LeanTween.move(wallBar, downPos, 0.3f).setEase(LeanTweenType.easeInOutQuart);
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Ready01, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Ready01, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
         StartCoroutine(CreatePublicWall());
     }
 
@@ -348,7 +348,7 @@ public class MaJhongControllers : MonoBehaviour
     IEnumerator PushMaJhongDeskUp()
     {
         yield return new WaitForSeconds(0.5f);
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Ready03, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Ready03, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
         LeanTween.move(wallBar, startPos, 0.2f).setEase(LeanTweenType.easeInOutQuart);
         Invoke("InitGameState", 0.5f);
     }
@@ -518,7 +518,7 @@ public class MaJhongControllers : MonoBehaviour
         LeanTween.rotate(g, rotation, time2);
         //播放音效
         if (GameLogic.instance.isFlyCard) {
-            AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Handopenhigh02, 3);
+            AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Handopenhigh02, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
         }       
         // Only the call from round 12 (the first single-tile round) schedules the 定缺 UI, which
         // opens one second after that tile shows.

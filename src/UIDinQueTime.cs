@@ -174,7 +174,7 @@ public class UIDinQueTime : MonoBehaviour
             tong.SetActive(false);
             LeanTween.moveLocal(wan, tiaoPos, tweenTime);
         }
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Eff_Booster, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Eff_Booster, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
         // The delay lets the tween and sound play before the panel is reset.
         Invoke("HideThisAll", 0.5f);
     }

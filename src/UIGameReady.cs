@@ -82,7 +82,7 @@ public class UIGameReady : MonoBehaviour
             if (UIfront2.spriteName.Trim() != newName)
             {
                 ChangeName(TimeF2, TimeBG2, newName);
-                AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Sys_Timer, 3);
+                AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Sys_Timer, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
             }
             else
             {

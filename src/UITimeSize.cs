@@ -44,7 +44,7 @@ public class UITimeSize : MonoBehaviour
             {
                 ChangeName(TimeF, TimeBG, "time/" + ((int)currentTime / 10));
                 ChangeName(TimeF2, TimeBG2, newName);
-                AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Sys_Timer, 3);
+                AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Sys_Timer, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
             }
             else
             {
