@@ -225,22 +225,22 @@ public class UIGangPengHu : MonoBehaviour
         {
             btnList.Add(exitBtn);
 
-            if ((maskKey & 8) != 0)
+            if ((maskKey & (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_PENG) != 0)
             {
                 btnList.Add(pengBtn);
             }
-            if ((maskKey & 16) != 0)
+            if ((maskKey & (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_GANG) != 0)
             {
                 btnList.Add(gangBtn);
             }
-            if ((maskKey & 64) != 0)
+            if ((maskKey & (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_CHI_HU) != 0)
             {
                 btnList.Add(huBtn);
                 // A hu option protects the buttons from HideAllBtn until the player acts or time
                 // runs out.
                 isWaitHuOther = true;
             }
-            if ((maskKey & 128) != 0)
+            if ((maskKey & (byte)CMD_SPARROW.EU_WIK_TYPE.wIK_ZI_MO) != 0)
             {
                 btnList.Add(ziMoBtn);
             }
