@@ -412,7 +412,7 @@ public class MaJhongControllers : MonoBehaviour
 
                 //数据
                 CardInfo cdi = new CardInfo();
-                cdi.CardState = 1;
+                cdi.CardState = GameLogic.EU_CARD_STATE.CS_13_CARD;
                 cdi.GroupID = hct.lastCardGroupID;
                 cdi.ViewID = (int)hct.roomPos;
                 cdi.Card = nowCard;
@@ -660,7 +660,7 @@ public class MaJhongControllers : MonoBehaviour
         nowCard.name = "CloneCard";
         nowCard.tag = hct.selfWallInitGO.tag;
 
-        cdinfo.CardState = 1;
+        cdinfo.CardState = GameLogic.EU_CARD_STATE.CS_13_CARD;
         cdinfo.GroupID = hct.lastCardGroupID;
         cdinfo.Card = nowCard;
         cdinfo.CardPos = hct.GetLastAddPos();
