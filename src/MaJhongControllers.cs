@@ -489,7 +489,7 @@ public class MaJhongControllers : MonoBehaviour
             tempTexName.Trim();
             if (ResLoadController.cardsKV.ContainsKey(tempTexName))
             {
-                go.renderer.material.mainTexture = ResLoadController.cardsKV[tempTexName] as Texture;
+                go.renderer.material.mainTexture = ResLoadController.cardsKV[tempTexName];
        
                 tempTexName += "_NRM";
                 tempTexName.Trim();
@@ -533,7 +533,7 @@ public class MaJhongControllers : MonoBehaviour
     void ShowSelectMode () {
 
         UIRoots.GetComponent<UIDinQueTime>().StartDinQue();
-        GameLogic.mapHandCTR[(int)GameLogic.selfViewID].UpdateMyCardsPos();
+        GameLogic.mapHandCTR[GameLogic.selfViewID].UpdateMyCardsPos();
     }
     //整理排序
     public void SortAllDeskCard()
