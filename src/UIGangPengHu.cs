@@ -129,7 +129,7 @@ public class UIGangPengHu : MonoBehaviour
             // Only the ones digit is drawn on the second sprite; the tens sprite is hidden under
             // 10.
             float newID = currentTime > 9 ? currentTime % 10 : currentTime;
-            string newName = ("time/" + (newID).ToString()).ToString();
+            string newName = ("time/" + (newID).ToString());
             if (UIfront2.spriteName.Trim() != newName)
             {
                 ChangeName(TimeF2, TimeBG2, newName);
@@ -317,7 +317,7 @@ public class UIGangPengHu : MonoBehaviour
                 tempCardObj.transform.localScale = parent.localScale;
                 tempCardObj.name = "tempGangBtn";
                 tempCardObj.transform.FindChild("CardSpr").GetComponent<UISprite>().spriteName = "colar" + var;
-                tempCardObj.GetComponent<UIButtonHuPeng>().tempKey = (int)var;
+                tempCardObj.GetComponent<UIButtonHuPeng>().tempKey = var;
                 tempCardObj.GetComponent<UIButtonHuPeng>().triggerKey = (CMD_SPARROW.EU_WIK_TYPE.wIK_GANG);
                 tempCardObj.transform.localPosition = tmpositon;
                 tempCardObj.SetActive(true);
