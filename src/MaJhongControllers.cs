@@ -233,8 +233,7 @@ public class MaJhongControllers : MonoBehaviour
         // Each loop step creates two tiles: c is raised by offset.y to sit on top of c1. Both step
         // along x or z according to isOffSetX.
         Vector3 offsetX = Vector3.zero;
-        Vector3 offsetX2 = Vector3.zero;  
-        offsetX2 = instanceGo.transform.position;
+        Vector3 offsetX2 = instanceGo.transform.position;
         string tex1 = "back" + PlayerPrefs.GetInt("cardUI");
         if (isOffSetX)
         {
@@ -728,7 +727,7 @@ public class MaJhongControllers : MonoBehaviour
         }
         else {
             //重新分析胡牌提示 
-            List<HuCardTipsItem> cardItemList = gameLogicOBJ.AnalyseHuCardWithDispatchCard();
+            gameLogicOBJ.AnalyseHuCardWithDispatchCard();
         }
         //给手牌添加闪烁光
         hct.TweenBlueLight(true);
