@@ -232,19 +232,19 @@ public class MaJhongControllers : MonoBehaviour
     {
         // Each loop step creates two tiles: c is raised by offset.y to sit on top of c1. Both step
         // along x or z according to isOffSetX.
-        Vector3 offsetX = Vector3.zero;
-        Vector3 offsetX2 = instanceGo.transform.position;
-        string tex1 = "back" + PlayerPrefs.GetInt("cardUI");
+        Vector3 topPos = Vector3.zero;
+        Vector3 bottomPos = instanceGo.transform.position;
+        string backTexName = "back" + PlayerPrefs.GetInt("cardUI");
         if (isOffSetX)
         {
-            offsetX2.x += offset.x;
+            bottomPos.x += offset.x;
         }
         else
         {
-            offsetX2.z += offset.z;
+            bottomPos.z += offset.z;
         }
-        offsetX = offsetX2;
-        offsetX.y += offset.y;
+        topPos = bottomPos;
+        topPos.y += offset.y;
         for (int i = 0; i < times; i++)
         {         
             // Random.Range(int,int) excludes the max, so f is between -0.012 and 0.010. Even and
@@ -255,39 +255,39 @@ public class MaJhongControllers : MonoBehaviour
             {
                 if (isOffSetX)
                 {
-                    offsetX.z += f;
-                    offsetX2.z += f;
+                    topPos.z += f;
+                    bottomPos.z += f;
                 }
                 else
                 {
-                    offsetX.x += f;
-                    offsetX2.x += f;
+                    topPos.x += f;
+                    bottomPos.x += f;
                 }
             }
             else if (i % 2 == 1)
             {
                 if (isOffSetX)
                 {
-                    offsetX.z -= f;
-                    offsetX2.z -= f;
+                    topPos.z -= f;
+                    bottomPos.z -= f;
                 }
                 else
                 {
-                    offsetX.x -= f;
-                    offsetX2.x -= f;
+                    topPos.x -= f;
+                    bottomPos.x -= f;
                 }
             }
 
 
-            GameObject c = Instantiate(instanceGo, offsetX, instanceGo.transform.rotation) as GameObject;
+            GameObject c = Instantiate(instanceGo, topPos, instanceGo.transform.rotation) as GameObject;
             c.transform.parent = baseWall.transform;
             c.SetActive(true);
             //下背面
-            c.transform.FindChild("xia").renderer.material.mainTexture = ResLoadController.desksKV[tex1.Trim()];
-            GameObject c1 = Instantiate(instanceGo, offsetX2, instanceGo.transform.rotation) as GameObject;
+            c.transform.FindChild("xia").renderer.material.mainTexture = ResLoadController.desksKV[backTexName.Trim()];
+            GameObject c1 = Instantiate(instanceGo, bottomPos, instanceGo.transform.rotation) as GameObject;
             c1.transform.parent = baseWall.transform;
             c1.SetActive(true);
-            c1.transform.FindChild("xia").renderer.material.mainTexture = ResLoadController.desksKV[tex1.Trim()];
+            c1.transform.FindChild("xia").renderer.material.mainTexture = ResLoadController.desksKV[backTexName.Trim()];
             
             // The keys run on from map.Count, so the top tile gets an even key and the bottom tile
             // the odd key after it. SortAllDeskCard relies on this when it skips pmin*2 keys.
@@ -304,13 +304,13 @@ public class MaJhongControllers : MonoBehaviour
             {   
                 // The next position is taken from where this tile actually landed, including the
                 // jitter, plus one step.
-                offsetX.x = c.transform.position.x + offset.x;
-                offsetX2.x = c1.transform.position.x + offset.x;
+                topPos.x = c.transform.position.x + offset.x;
+                bottomPos.x = c1.transform.position.x + offset.x;
             }
             else
             {
-                offsetX.z = c.transform.position.z + offset.z;
-                offsetX2.z = c1.transform.position.z + offset.z;
+                topPos.z = c.transform.position.z + offset.z;
+                bottomPos.z = c1.transform.position.z + offset.z;
             }
             if (!c1.GetComponent<MouseListener>())
             {
@@ -508,7 +508,7 @@ public class MaJhongControllers : MonoBehaviour
     }
 
     //把牌放下来
-    IEnumerator ShowMJ(GameObject g, float time,Vector3 rotation,int i)
+    IEnumerator ShowMJ(GameObject g, float time,Vector3 rotation,int round)
     {
         float time2 = GameLogic.instance.isFlyCard ? 0.2f : 0.4f;
         yield return new WaitForSeconds(time);
@@ -521,7 +521,7 @@ public class MaJhongControllers : MonoBehaviour
         }       
         // Only the call from round 12 (the first single-tile round) schedules the 定缺 UI, which
         // opens one second after that tile shows.
-        if (i == 12)
+        if (round == 12)
         {
             Invoke("ShowSelectMode", 1f);
             //随带 减掉 添满 补牌处的牌墙
@@ -583,14 +583,14 @@ public class MaJhongControllers : MonoBehaviour
             }
         }
          
-        HandController hcts = GameLogic.mapHandCTR[deskViewID];
+        HandController splitWallHct = GameLogic.mapHandCTR[deskViewID];
         // The held-back tiles of the split wall are appended last, so the draw order runs around
         // the table and ends where it began.
         for (int i = 0, j = GetComponent<SeZiCtr>().pmin * 2; i < j; i++)
         {
             s = gameLogicOBJ.fourWallMJKV.Count;
             if (s == 108) break;
-            gameLogicOBJ.fourWallMJKV.Add(s, hcts.selfMJKV[i]);
+            gameLogicOBJ.fourWallMJKV.Add(s, splitWallHct.selfMJKV[i]);
         }
         //重置三个ID为最大最小的
         ResidualCards = gameLogicOBJ.fourWallMJKV.Count;
