@@ -51,7 +51,7 @@ public class MouseListener : MonoBehaviour {
     /// True while the tile is raised.
     /// </summary>
     bool isJump;
-	float nowTime;
+	float tweenEndTime;
 
 	Material flashMat;
     GameObject myFlash;
@@ -69,11 +69,11 @@ public class MouseListener : MonoBehaviour {
 			isTween = false;
 			// The deadline uses fixed time: a start at fixedTime 10 applies the rotation once
 			// fixedTime reaches 10.5.
-			nowTime = time + Time.fixedTime;
+			tweenEndTime = time + Time.fixedTime;
 			beginTween = true;
 		}
 		
-		if(beginTween && nowTime <= Time.fixedTime){
+		if(beginTween && tweenEndTime <= Time.fixedTime){
 			beginTween = false;
 			// Snaps straight to eulerAng, with no interpolation.
 			gameObject.transform.eulerAngles = eulerAng;
