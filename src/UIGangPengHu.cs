@@ -306,7 +306,7 @@ public class UIGangPengHu : MonoBehaviour
             tmpositon = gangBtn.transform.localPosition;
             tmpositon.x -= 75f;
             tmpositon.y += 65f;
-            foreach (byte var in gangList)
+            foreach (byte gangCard in gangList)
             {
                 GameObject tempCardObj = (GameObject.Instantiate(GangMenu, tmpositon, Quaternion.identity)) as GameObject;
                 if (tempCardObj.GetComponent<UIButtonHuPeng>() == null)
@@ -316,8 +316,8 @@ public class UIGangPengHu : MonoBehaviour
                 tempCardObj.transform.parent = gangBtn.transform;
                 tempCardObj.transform.localScale = parent.localScale;
                 tempCardObj.name = "tempGangBtn";
-                tempCardObj.transform.FindChild("CardSpr").GetComponent<UISprite>().spriteName = "colar" + var;
-                tempCardObj.GetComponent<UIButtonHuPeng>().tempKey = var;
+                tempCardObj.transform.FindChild("CardSpr").GetComponent<UISprite>().spriteName = "colar" + gangCard;
+                tempCardObj.GetComponent<UIButtonHuPeng>().tempKey = gangCard;
                 tempCardObj.GetComponent<UIButtonHuPeng>().triggerKey = (CMD_SPARROW.EU_WIK_TYPE.wIK_GANG);
                 tempCardObj.transform.localPosition = tmpositon;
                 tempCardObj.SetActive(true);
