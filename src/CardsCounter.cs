@@ -114,19 +114,19 @@ public class CardsCounter : MonoBehaviour {
 				return;
 			}
 			// 计算十位
-			int Ge = (int)overTime / 10;
+			int tens = (int)overTime / 10;
 			// 计算百位
-			int Decades = (int)overTime > 99 ? (int)overTime % 100 : (int)overTime % 10;
+			int ones = (int)overTime > 99 ? (int)overTime % 100 : (int)overTime % 10;
 
 			// 修改贴图
 			textureOffset = cardFront.renderer.material.mainTextureOffset;
 			// Each digit cell is a tenth of the texture width, so 37 seconds puts the first quad
 			// at x 0.3 and the second, which shows the ones digit below 100, at 0.7.
-			textureOffset.x = Ge/10f;
+			textureOffset.x = tens/10f;
             cardFront.renderer.material.mainTextureOffset = textureOffset;
 
 			textureOffset = cardFront2.renderer.material.mainTextureOffset;
-			textureOffset.x = Decades/10f;
+			textureOffset.x = ones/10f;
             cardFront2.renderer.material.mainTextureOffset = textureOffset;
 
 			// 事件方法
@@ -162,19 +162,19 @@ public class CardsCounter : MonoBehaviour {
 
 
 		// 计算十位
-		int Ge = MaJhongControllers.ResidualCards / 10;
+		int tens = MaJhongControllers.ResidualCards / 10;
 		// 计算百位
-		int Decades = MaJhongControllers.ResidualCards > 99 ? MaJhongControllers.ResidualCards % 100 : MaJhongControllers.ResidualCards % 10;
+		int ones = MaJhongControllers.ResidualCards > 99 ? MaJhongControllers.ResidualCards % 100 : MaJhongControllers.ResidualCards % 10;
 		
 		// 修改贴图
 		textureOffset = cardFront.renderer.material.mainTextureOffset;
 		// The digits come from MaJhongControllers.ResidualCards, not totalCd, which only picks the
 		// texture; 45 tiles gives offsets 0.4 and 0.5.
-		textureOffset.x = Ge/10f;
+		textureOffset.x = tens/10f;
 		cardFront.renderer.material.mainTextureOffset = textureOffset;
 		
 		textureOffset = cardFront2.renderer.material.mainTextureOffset;
-		textureOffset.x = Decades/10f;
+		textureOffset.x = ones/10f;
 		cardFront2.renderer.material.mainTextureOffset = textureOffset;	
 	}
 	/// <summary>
@@ -218,9 +218,9 @@ public class CardsCounter : MonoBehaviour {
 		// stops Update from ticking.
 		isStartEnd = false;
 		// 计算十位
-		int Ge = (int)overTime / 10;
+		int tens = (int)overTime / 10;
 		// 计算百位
-		int Decades = (int)overTime > 99 ? (int)overTime % 100 : (int)overTime % 10;
+		int ones = (int)overTime > 99 ? (int)overTime % 100 : (int)overTime % 10;
 		
 		// 修改贴图
 		Color c = cardFront.renderer.material.color;
@@ -237,11 +237,11 @@ public class CardsCounter : MonoBehaviour {
 		// 修正贴图
 		textureOffset = cardFront.renderer.material.mainTextureOffset;
 		// These digits come from the last countdown value, not from the tile count.
-		textureOffset.x = Ge/10f;
+		textureOffset.x = tens/10f;
 		cardFront.renderer.material.mainTextureOffset = textureOffset;
 		
 		textureOffset = cardFront2.renderer.material.mainTextureOffset;
-		textureOffset.x = Decades/10f;
+		textureOffset.x = ones/10f;
 		cardFront2.renderer.material.mainTextureOffset = textureOffset;	
 		
 		// 隐藏对象
@@ -281,9 +281,9 @@ public class CardsCounter : MonoBehaviour {
 	/// </summary>
 	public void ResetNumber(){
 		// 计算十位
-		int Ge = MaJhongControllers.ResidualCards / 10;
+		int tens = MaJhongControllers.ResidualCards / 10;
 		// 计算百位
-		int Decades = MaJhongControllers.ResidualCards > 99 ? MaJhongControllers.ResidualCards % 100 : MaJhongControllers.ResidualCards % 10;
+		int ones = MaJhongControllers.ResidualCards > 99 ? MaJhongControllers.ResidualCards % 100 : MaJhongControllers.ResidualCards % 10;
 		
 		// 修改贴图
 		
@@ -301,11 +301,11 @@ public class CardsCounter : MonoBehaviour {
 		
 		// 修正贴图
 		textureOffset = cardFront.renderer.material.mainTextureOffset;
-		textureOffset.x = Ge/10f;
+		textureOffset.x = tens/10f;
 		cardFront.renderer.material.mainTextureOffset = textureOffset;
 		
 		textureOffset = cardFront2.renderer.material.mainTextureOffset;
-		textureOffset.x = Decades/10f;
+		textureOffset.x = ones/10f;
 		cardFront2.renderer.material.mainTextureOffset = textureOffset;	
 	}
 }
