@@ -149,14 +149,14 @@ public class HuPaiController : MonoBehaviour
     /// </summary>
     private void EvtAudioCardsDown()
     {
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Handopenhigh02, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Handopenhigh02, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
     }
     /// <summary>
     /// 播放声效-3
     /// </summary>
     private void EvtAudioCardsMove()
     {
-        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Eff_Zoomin, 3);
+        AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Eff_Zoomin, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
     }
     #endregion
     

@@ -41,7 +41,7 @@ public class SeZiCtr : MonoBehaviour {
 	{
 		isStart = true;
 		isRotate = false;
-		AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Dice02, 3);
+		AudioPlayCtr.instance.PlayAudioById(AudioPlayCtr.EU_GAME_AUDIO.Game_Dice02, (int)AudioPlayCtr.EU_AUDIO_VIEW.View_Card);
 		// Clear the rolled faces from the previous throw before spinning again.
 		ResetSeZiRotation();
 		LeanTween.moveLocal(mainCamera, new Vector3(0f, 4.72f, -3f), 0.4f);
