@@ -34,7 +34,7 @@ public class AudioPlayCtr : MonoBehaviour
     }
 
     /// <summary>
-    /// Channels; callers also pass 2 and 3 as plain ints.
+    /// Channels.
     /// </summary>
     public enum EU_AUDIO_VIEW
     {

@@ -115,7 +115,7 @@ public class CardsCounter : MonoBehaviour {
 			}
 			// 计算十位
 			int tens = (int)overTime / 10;
-			// 计算百位
+			// 计算个位
 			int ones = (int)overTime > 99 ? (int)overTime % 100 : (int)overTime % 10;
 
 			// 修改贴图
@@ -163,7 +163,7 @@ public class CardsCounter : MonoBehaviour {
 
 		// 计算十位
 		int tens = MaJhongControllers.ResidualCards / 10;
-		// 计算百位
+		// 计算个位
 		int ones = MaJhongControllers.ResidualCards > 99 ? MaJhongControllers.ResidualCards % 100 : MaJhongControllers.ResidualCards % 10;
 		
 		// 修改贴图
@@ -219,7 +219,7 @@ public class CardsCounter : MonoBehaviour {
 		isStartEnd = false;
 		// 计算十位
 		int tens = (int)overTime / 10;
-		// 计算百位
+		// 计算个位
 		int ones = (int)overTime > 99 ? (int)overTime % 100 : (int)overTime % 10;
 		
 		// 修改贴图
@@ -282,7 +282,7 @@ public class CardsCounter : MonoBehaviour {
 	public void ResetNumber(){
 		// 计算十位
 		int tens = MaJhongControllers.ResidualCards / 10;
-		// 计算百位
+		// 计算个位
 		int ones = MaJhongControllers.ResidualCards > 99 ? MaJhongControllers.ResidualCards % 100 : MaJhongControllers.ResidualCards % 10;
 		
 		// 修改贴图

@@ -857,7 +857,7 @@ public class GameLogic : MonoBehaviour
             {
                 if (tempCI.CardID <= modeMax && tempCI.CardID >= modeMin)
                 {
-                    // The assignment changes only this method's parameter, not the isTips field.
+                    // The static isTips field takes the caller's wish for a tip.
                     isTips = isTip;
                     return false;
                 }

@@ -376,9 +376,8 @@ public class SetPanelCtr : MonoBehaviour
             if (key > 0)
             {
                 Vector3 mousePos = Input.mousePosition;
-                // Keys 10, 11, 12 and 25 are BTN_UP_DESKUI, BTN_UP_CARD_BG, BTN_ON_AUTO and
-                // BTN_CARD_TYPE. These pin X to the first hover point minus 40 px; all other keys
-                // pin Y to the first hover point minus 35 px.
+                // These four keys pin X to the first hover point minus 40 px; all other keys pin Y
+                // to the first hover point minus 35 px.
                 if (key == (int)EU_BTN_KEY.BTN_UP_CARD_BG || key == (int)EU_BTN_KEY.BTN_UP_DESKUI || key == (int)EU_BTN_KEY.BTN_ON_AUTO || key == (int)EU_BTN_KEY.BTN_CARD_TYPE)
                 {//牌面和牌飘背景
                     // A zero coordinate means not yet captured, so the first hovered button in
