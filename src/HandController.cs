@@ -1507,7 +1507,7 @@ public class HandController : MonoBehaviour
                 for (int i = 0; i < tempList.Count; i++)			//获取缺牌组与非缺牌组
                 {
                     byte tempCardID = tempList[i].CardID;
-                    if (GameLogic.instance.selectMode.Equals((byte)1))
+                    if (GameLogic.instance.selectMode.Equals(1))
                     {
                         if (tempCardID >= (int)GameLogic.EU_SelectModeVal.WanMin && tempCardID <= (int)GameLogic.EU_SelectModeVal.WanMax)
                         {
@@ -1518,7 +1518,7 @@ public class HandController : MonoBehaviour
                             tempOldList.Add(tempList[i]);
                         }
                     }
-                    else if (GameLogic.instance.selectMode.Equals((byte)2))
+                    else if (GameLogic.instance.selectMode.Equals(2))
                     {
                         if (tempCardID >= (int)GameLogic.EU_SelectModeVal.TiaoMin && tempCardID <= (int)GameLogic.EU_SelectModeVal.TiaoMax)
                         {
@@ -1529,7 +1529,7 @@ public class HandController : MonoBehaviour
                             tempOldList.Add(tempList[i]);
                         }
                     }
-                    else if (GameLogic.instance.selectMode.Equals((byte)3))
+                    else if (GameLogic.instance.selectMode.Equals(3))
                     {
                         if (tempCardID >= (int)GameLogic.EU_SelectModeVal.TongMin && tempCardID <= (int)GameLogic.EU_SelectModeVal.TongMax)
                         {
