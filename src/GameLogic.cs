@@ -1054,7 +1054,6 @@ public class GameLogic : MonoBehaviour
     public void PlayerOutACard(int viewID, byte cardID)
     {
         gameObject.GetComponent<CardsCounter>().PauseActionTime();
-        CardInfo lastOutCI = OpenInterface.lastOutCard;
         HandController handCTR = mapHandCTR[viewID];
         handCTR.TweenBlueLight(false); //关闭 kuang
 
@@ -1153,7 +1152,7 @@ public class GameLogic : MonoBehaviour
     {
         if (ActionViewID == selfViewID)
         {
-            List<HuCardTipsItem> returnData = instance.AnalyseHuCardWithDispatchCard();//提示信息
+            instance.AnalyseHuCardWithDispatchCard();//提示信息
 
             isAllowMe = true;
             uiTimeSize.SetOutCardBegin(true);
@@ -1186,7 +1185,6 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public void PlayCardPengGang(CMD_SPARROW.CMD_S_OperateResult cmd, int winViewID, int loseViewID)
     {
-        bool isMyWin = winViewID == selfViewID;
         if (cmd.cbOperateCode == MaJhongWik.WIK_GANG || cmd.cbOperateCode == MaJhongWik.WIK_PENG)
         {
             EU_EFFECT_ID effectID = CheckPengGang(cmd.cbOperateCard, winViewID, loseViewID, cmd.cbOperateCode);
@@ -2150,7 +2148,6 @@ public class GameLogic : MonoBehaviour
 
             cbCardIndex1[SwitchToCardIndex(item.CardID)]++;
         }
-        int cbPlayerHandCardCount = GetPlayerCardCount(cbCardIndex1);
         for (int i = 0; i < 27; i++)
         {
             byte cbCurrentCard = SwitchToCardData((byte)i);
@@ -2171,7 +2168,6 @@ public class GameLogic : MonoBehaviour
             {
 
                 byte tempFS = 1;
-                bool isAlpha = false;
                 cardTip.bHuCards.Add(cbCurrentCard);
                 cardTip.bFanShu.Add(tempFS);
                 huTipItems.Add(cardTip);

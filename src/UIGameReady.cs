@@ -67,7 +67,6 @@ public class UIGameReady : MonoBehaviour
                 GameLogic.ExitGame();
                 return;
             }
-            char[] secs = currentTime.ToString().ToCharArray();
             if (currentTime < 10)
             {
                 TimeF.SetActive(false);
